@@ -3,11 +3,12 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using static TechMgr.Datastore;
-using JalraTor;
 
 public class ConcentrateModeScene : BaseScene
 {
+    // The saved game and its save, as TechMgr.Datastore has them.
+    private GameDb GameDb { get { return TechMgr.Datastore.GameDb; } }
+    private void SaveGameDbToDiskIfOk() { TechMgr.Datastore.SaveGameDbToDiskIfOk(); }
     public Core BTCore;
     public ConcentratePlayerControl PlayerControl;
     public RivalModeModel RivalModeModel;

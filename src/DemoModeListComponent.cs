@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using CosmosDB;
 /// <summary>
 /// List entry for the template mode: the first choice shows the intro alert, later ones enter the
 /// mode.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using LitJson;
-using CosmosDB;
 
 public class EndlessController : MonoBehaviour {
 
@@ -88,7 +87,7 @@ public class EndlessController : MonoBehaviour {
 
     // Back returns to the scene for the current mode, using the Retry state for the three endless
     // modes; any other mode changes no state.
-    if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.MainMode)
+    if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode)
     {
       Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.HomeScene);
     }
@@ -121,6 +120,7 @@ public class EndlessController : MonoBehaviour {
 		}
 
 		FindObjectOfType<T>().SetViewActive(true);
+		TechMgr.Datastore.GameDb.isEndlessEndterAnyMode = true;
 
 		MainObj.SetActive(false);
 	}

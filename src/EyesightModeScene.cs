@@ -138,6 +138,7 @@ public class EyesightModeScene : BaseScene
     {
       Singleton<GameMgr>.Instance.Audios.SetBGMVolume(obj);
     }, 1f, 0.15f, 4.5f);
+    Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.EyesightMode;
     Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene);
     BTCore.Set_FromBall_Delegate -= Core_SetFromBall;
     BTCore.Set_ToBall_Delegate -= Core_SetToBall;

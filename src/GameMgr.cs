@@ -205,12 +205,14 @@ public class GameMgr : Singleton<GameMgr>
         // The remote string is read as flat key/value pairs; a trailing odd number is ignored, and
         // a repeated key makes Dictionary.Add throw.
         interstitialLogicArray = OGTechUtil.ConvertStringtoIntArray(TechMgr.Remote.Config.AdInterstitialShowLogic);
+        interstitialLogicDic.Clear();
         for (int i = 0; i < interstitialLogicArray.Length / 2; i++)
         {
             interstitialLogicDic.Add(interstitialLogicArray[i * 2], interstitialLogicArray[i * 2 + 1]);
         }
 
         interstitialLogicArray = OGTechUtil.ConvertStringtoIntArray(TechMgr.Remote.Config.AdInterstitialShowLogic_EndlessMode);
+        interstitialLogicDic_Endless.Clear();
         for (int i = 0; i < interstitialLogicArray.Length / 2; i++)
         {
             interstitialLogicDic_Endless.Add(interstitialLogicArray[i * 2], interstitialLogicArray[i * 2 + 1]);

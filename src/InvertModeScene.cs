@@ -82,6 +82,7 @@ public class InvertModeScene : BaseScene
 		}, 1.0f, 0.15f, 4.5f);
 
 		//Init
+		Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.InvertMode;
 		Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.InvertModeScene);
 		BTCore.Set_FromBall_Delegate -= Core_SetFromBall;
 		// Each handler is removed before it is added, so entering the scene more than once never

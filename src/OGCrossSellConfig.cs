@@ -64,6 +64,18 @@ public class OGCrossSellDb
 }
 
 /// <summary>
+/// Where a cross-sell app stands for this user. A new CsAppData starts at PreparingAd (value 0):
+/// its image is downloaded only while it is not Installed.
+/// </summary>
+public enum CsAppStatus
+{
+    PreparingAd,
+    ReadyToServe,
+    LimitReached,
+    Installed,
+}
+
+/// <summary>
 /// CsAppData store the limited user data only
 /// </summary>
 public class CsAppData

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ImageLoader;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -10,7 +9,7 @@ using UnityEngine.UI;
 /// This class is attach to OGCrossSellPrefab.prefab
 /// This only facilitate user to open AppStore when users click the Ok button
 /// </summary>
-public class OGCrossSellPrefabScript : MonoBehaviour 
+public partial class OGCrossSellPrefabScript : MonoBehaviour 
 {
     private const float adImagefinalScale = 0.9f;
     public Canvas canvas;
@@ -22,22 +21,6 @@ public class OGCrossSellPrefabScript : MonoBehaviour
 
     private bool isOpenClicked;
 
-
-    void Awake()
-    {
-        // The view starts hidden and is shown only by AnimateOpenAdImage, so the ad never flashes
-        // at full size before the pop-up animation runs.
-        view.SetActive(false);
-
-        // Without an EventSystem in the scene the open and close buttons receive no touches, so
-        // this only logs an error and does not stop the ad.
-        UnityEngine.Object[] eventSystem = FindObjectsOfType(typeof(UnityEngine.EventSystems.EventSystem));
-        if (eventSystem == null || eventSystem.Length == 0)
-        {
-            Debug.LogError("You need to have an EventSystem (GameObject) added in your scene for touches in CrossSellFullPageAdPrefab to work." +
-                "Please add a EventSystem from [ Menu > GameObject > UI > Event System ] before proceeding.");
-        }
-    }
 
 
     void Start()
@@ -64,10 +47,6 @@ public class OGCrossSellPrefabScript : MonoBehaviour
     public void SetAdImageSprite(Sprite sprite)
     {
         adImage.GetComponent<Image>().sprite = sprite;
-    }
-    public void ShowAd()
-    {
-        
     }
 
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-public class OGCrossSellPrefabScript : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
+public partial class OGCrossSellPrefabScript : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 
     public GameObject tickButton;
     public GameObject crossButton;
@@ -18,6 +18,19 @@ public class OGCrossSellPrefabScript : MonoBehaviour, IPointerDownHandler, IPoin
         this.transform.eulerAngles = new Vector3(0, 0, 0);
 
         HidePopup();
+
+        // The view starts hidden and is shown only by AnimateOpenAdImage, so the ad never flashes
+        // at full size before the pop-up animation runs.
+        view.SetActive(false);
+
+        // Without an EventSystem in the scene the open and close buttons receive no touches, so
+        // this only logs an error and does not stop the ad.
+        UnityEngine.Object[] eventSystem = FindObjectsOfType(typeof(UnityEngine.EventSystems.EventSystem));
+        if (eventSystem == null || eventSystem.Length == 0)
+        {
+            Debug.LogError("You need to have an EventSystem (GameObject) added in your scene for touches in CrossSellFullPageAdPrefab to work." +
+                "Please add a EventSystem from [ Menu > GameObject > UI > Event System ] before proceeding.");
+        }
 	}
 
     public void OnPointerDown(PointerEventData eventData)
@@ -36,12 +49,12 @@ public class OGCrossSellPrefabScript : MonoBehaviour, IPointerDownHandler, IPoin
         // matched.
         if (eventData.pointerCurrentRaycast.gameObject == tickButton)
         {
-            OGDDManager.crossSell.TickButtonClicked();
+            TechMgr.CrossSell.TickButtonClicked();
             HidePopup();
         }
         else if (eventData.pointerCurrentRaycast.gameObject == crossButton)
         {
-            OGDDManager.crossSell.CrossButtonClicked();
+            TechMgr.CrossSell.CrossButtonClicked();
             HidePopup();
         }
     }
@@ -50,6 +63,7 @@ public class OGCrossSellPrefabScript : MonoBehaviour, IPointerDownHandler, IPoin
     {
         this.gameObject.SetActive(true);
         mainPanel.SetActive(true);
+        StartCoroutine(AnimateOpenAdImage());
     }
 
     public void HidePopup()
@@ -59,14 +73,4 @@ public class OGCrossSellPrefabScript : MonoBehaviour, IPointerDownHandler, IPoin
         mainPanel.SetActive(false);
     }
 
-    #region "FullAd Image"
-    public void SetAdImageSprite(Sprite sprite)
-    {
-        // Only the sprite's texture is shown, so the rect and pivot set on the sprite have no
-        // effect here.
-        Texture tex = sprite.texture;
-        fullAdRawImage.texture = tex;
-    }
-
-    #endregion
 }

@@ -219,12 +219,8 @@ public class OGDatastore : BasePlugin, IOGDatastore
 				}
 				catch(Exception e)
 				{
-					// This return exits the method before the model is cached, so the fresh T made
-					// in finally is handed back uncached. The next GetModel call will read disk
-					// again.
 					Debug.LogErrorFormat ("Failed to deserialize DB. Probably db XML contains type that cannot be cast to type in Model.\nCheck if you have changed your data type for your db schema. Error:\n" + e.Message);
 					// OnFailedToDeserializeDB callback will be called in finally
-					return null;
 				}
 			}
 			// Catch exception for backwards compatabilty

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
-using ZenneRo;
 
 /// <summary>
 /// For remote configs similar to firebase.
@@ -436,7 +435,7 @@ public class OGRemote : BasePlugin, IOGRemote {
     {
         try
         {
-            string xmlStr = ZenneRoUtil.ConvertObjectToXmlString<RemoteConfig>(m_config, stripHeader: false);
+            string xmlStr = OGTechUtil.ConvertObjectToXmlString<RemoteConfig>(m_config, stripHeader: false);
             Debug.LogFormat("[OGRemote] :: Current Config: server=[ {0} ], version=[ {1}-{2} ], inReview=[ {3} ]\n" +
                 "CONFIG FROM [ {1} ]:{4}",
                 m_serverApiPath, Config.ConfigSource, Config.ConfigVersion, Config.InReview, xmlStr
@@ -461,7 +460,7 @@ public class OGRemote : BasePlugin, IOGRemote {
         {
             // Prints a default RemoteConfig, not the file on disk.
             RemoteConfig localConfig = new RemoteConfig();
-            string xmlStr = ZenneRoUtil.ConvertObjectToXmlString<RemoteConfig>(localConfig, stripHeader: false);
+            string xmlStr = OGTechUtil.ConvertObjectToXmlString<RemoteConfig>(localConfig, stripHeader: false);
             Debug.LogFormat(	"[OGRemote] Copy and Paste following Remote Config XML to OGServer AddConfig:\n" +
                                 "==================================\n" +
                                 "{0}\n" +

@@ -120,6 +120,7 @@ public class TestModeScene : BaseScene
         });
 
         RivalModeModel.Init();
+        RivalModeModel.LoadLevelProb(3 + PlayerScore * 2);
 
         Reset_EnterGame();
     }

@@ -1,0 +1,239 @@
+// The host's part (not the game's code): builds the scene the game's scripts expect, runs frames on
+// the engine stand-in's simulated clock, and takes typed commands from standard input, one a line:
+//   call Type.Method [arg]   the event the editor wiring would deliver, to the active Type (or subclass)
+//   click NAME               press the UI Button named NAME (or the IMGUI button labelled NAME)
+//   key escape               the back key, for one frame
+//   pause / resume           the app loses / gets back focus
+//   wait SECONDS             run frames of simulated time
+//   screen                   the current screen state and every visible Text, by object name
+//   quit
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Host
+{
+    public static void Main()
+    {
+        BuildScene();
+        Console.WriteLine(Boot() ? "started" : "the home screen did not come up");
+        Console.Write(Execute("screen"));
+        string line;
+        while (!Application.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            try
+            {
+                Console.Write(Execute(line));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The objects a scene file would hold, with the links it sets; the engine stand-in fills the
+    /// rest of the inspector fields. TechMgr comes last: its start ends in GameMgr.Init.
+    /// </summary>
+    public static void BuildScene()
+    {
+        GameMgr gameMgr = Add<GameMgr>("GameMgr");
+
+        HomeScene home = Scene<HomeScene>();
+        RivalModeScene rival = Scene<RivalModeScene>();
+        Scene<EyesightModeScene>();
+        Scene<ConcentrateModeScene>();
+        Scene<InvertModeScene>();
+        TestModeScene test = Scene<TestModeScene>();
+        DemoMode demo = Scene<DemoMode>();
+        home.TournamentInfoPrefab.AddComponent<TournamentInfo>();
+        // The home ball's body is on the ball's image; the test ladder's group is its TestBridge;
+        // the demo result page's panel is an image.
+        Object.DestroyImmediate(home.Home_BallRig2d.gameObject);
+        home.Home_BallRig2d = home.Home_BallImage.gameObject.AddComponent<Rigidbody2D>();
+        Object.DestroyImmediate(test.BridgeGroup);
+        test.BridgeGroup = test.TestBridge.gameObject;
+        demo.ResultPage.MainObj.AddComponent<Image>();
+        // The tournament ladder has six portraits; the rate-us tutorial's phone parts are images.
+        TournamentBridge tournament = rival.TournamentBridge;
+        foreach (Image extra in tournament.TournamentBridgeImage.Skip(6).Concat(tournament.DefeatedImages.Skip(6)))
+        {
+            Object.DestroyImmediate(extra.gameObject);
+        }
+        tournament.TournamentBridgeImage = tournament.TournamentBridgeImage.Take(6).ToArray();
+        tournament.DefeatedImages = tournament.DefeatedImages.Take(6).ToArray();
+        OGRateUsTutorialController rateUs = rival.RateUsTutorial;
+        rateUs.Phone.AddComponent<Image>();
+        rateUs.PhoneShadow.AddComponent<Image>();
+        rateUs.IOSReviewImage2.AddComponent<Image>();
+        rateUs.ActionPanelText.AddComponent<Text>();
+        new GameObject("GoAppStoreText").AddComponent<Text>().transform.SetParent(rateUs.ActionGoAppStoreBtn.transform, false);
+
+        GameObject listGroup = new GameObject("EndlessModeListGroup");
+        listGroup.SetActive(false);
+        EndlessController endless = listGroup.AddComponent<EndlessController>();
+        Entry<EyesightModeListComponent>(endless);
+        Entry<InvertModeListComponent>(endless);
+        Entry<TestModeListComponent>(endless);
+        Entry<DemoModeListComponent>(endless);
+        Object.DestroyImmediate(gameMgr.EndlessModeListGroup);
+        gameMgr.EndlessModeListGroup = listGroup;
+
+        // A ladder's first portrait sits in its scroll content with its defeated mark as child 0.
+        foreach (TestBridge bridge in Object.FindObjectsOfType<BaseScene>().SelectMany(s => s.GetComponentsInChildren<TestBridge>(true)))
+        {
+            bridge.TestBridgeImage[0].transform.SetParent(bridge.TestScrollContent, false);
+            new GameObject("Defeated Image").AddComponent<Image>().transform.SetParent(bridge.TestBridgeImage[0].transform, false);
+        }
+
+        // The cross-sell popup as the project's Resources folder holds it, with its buttons wired.
+        GameObject crossSell = EngineHost.NewPrefab("OGCrossSellAdPrefab");
+        OGCrossSellPrefabScript popup = crossSell.AddComponent<OGCrossSellPrefabScript>();
+        popup.adImage.AddComponent<Image>();
+        popup.openBtn.onClick.AddListener(popup.OpenButtonClicked);
+        popup.closeBtn.onClick.AddListener(popup.CloseButtonClicked);
+        EngineHost.AddResource("OGCrossSellAdPrefab", crossSell);
+        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+
+        Add<TechMgr>("TechMgr");
+    }
+
+    /// <summary>
+    /// Runs frames until the home screen is up; the plugins may wait on the server, so each frame
+    /// also lets a little real time pass.
+    /// </summary>
+    public static bool Boot()
+    {
+        DateTime until = DateTime.UtcNow.AddSeconds(20);
+        while (!Object.FindObjectOfType<HomeScene>().m_view.activeSelf && DateTime.UtcNow < until)
+        {
+            EngineHost.Frame();
+            System.Threading.Thread.Sleep(1);
+        }
+        return Object.FindObjectOfType<HomeScene>().m_view.activeSelf;
+    }
+
+    public static string Execute(string line)
+    {
+        string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string arg = parts.Length > 1 ? parts[1].Trim() : null;
+        switch (parts.Length == 0 ? "" : parts[0])
+        {
+            case "":
+                return "";
+            case "call":
+                return Call(arg);
+            case "click":
+                return EngineHost.Click(arg) ? "" : "nothing took the click on " + arg + "\n";
+            case "key":
+                if (arg != "escape")
+                {
+                    return "unknown key: " + arg + "\n";
+                }
+                EngineHost.PressKey(KeyCode.Escape);
+                EngineHost.Frame();
+                return "";
+            case "pause":
+            case "resume":
+                EngineHost.SetPause(parts[0] == "pause");
+                EngineHost.Frame();
+                return "";
+            case "wait":
+                EngineHost.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                return "";
+            case "screen":
+                return Screen();
+            default:
+                return "unknown command: " + parts[0] + "\n";
+        }
+    }
+
+    private static string Call(string arg)
+    {
+        string[] parts = arg.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        int dot = parts[0].LastIndexOf('.');
+        Type type = typeof(GameMgr).Assembly.GetType(parts[0].Substring(0, dot));
+        string name = parts[0].Substring(dot + 1);
+        MethodInfo method = type?.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+            .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parts.Length - 1);
+        if (method == null)
+        {
+            return "no method " + parts[0] + (parts.Length > 1 ? "(arg)" : "()") + "\n";
+        }
+        Object target = method.IsStatic ? null : Object.FindObjectOfType(type);
+        if (!method.IsStatic && target == null)
+        {
+            return "no active " + type.Name + "\n";
+        }
+        object[] args = parts.Length == 1 ? null : new[] { Value(parts[1], method.GetParameters()[0].ParameterType) };
+        try
+        {
+            method.Invoke(target, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
+        EngineHost.Frame();
+        return "";
+    }
+
+    private static object Value(string text, Type type)
+    {
+        return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    private static string Screen()
+    {
+        StringBuilder sb = new StringBuilder();
+        GameMgr gameMgr = Singleton<GameMgr>.Instance;
+        sb.Append("state: ").Append(gameMgr.curSceneState).Append(", mode: ").Append(gameMgr.curGameMode).Append('\n');
+        foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => t.enabled))
+        {
+            sb.Append(text.name).Append(": ").Append(text.text).Append('\n');
+        }
+        return sb.ToString();
+    }
+
+    // An object built off-screen, linked, then switched on, as a scene file is loaded.
+    private static T Add<T>(string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        T component = go.AddComponent<T>();
+        go.SetActive(true);
+        return component;
+    }
+
+    // A screen: its UI goes under its view, which starts hidden; the screen component stays findable.
+    private static T Scene<T>() where T : BaseScene
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        T scene = go.AddComponent<T>();
+        foreach (Transform child in scene.transform)
+        {
+            if (child != scene.m_view.transform)
+            {
+                child.SetParent(scene.m_view.transform, false);
+            }
+        }
+        scene.m_view.SetActive(false);
+        go.SetActive(true);
+        return scene;
+    }
+
+    // An endless-mode entry, inside the list panel that the list's back button hides.
+    private static void Entry<T>(EndlessController endless) where T : ModeListComponentBase
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.transform.SetParent(endless.MainObj.transform, false);
+        go.AddComponent<T>();
+    }
+}

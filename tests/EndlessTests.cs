@@ -1,0 +1,249 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The endless modes (jobs 6-10) played through the host's scene and its typed commands.
+public class EndlessTests : IDisposable
+{
+    private readonly string dataPath = Path.Combine(Path.GetTempPath(), "endless-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly TextWriter console = Console.Out;
+    private readonly StringWriter log = new StringWriter();
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        EngineHost.Reset();
+        Directory.Delete(dataPath, true);
+    }
+
+    private static GameMgr Game => Singleton<GameMgr>.Instance;
+    private static GameDb Db => TechMgr.Datastore.GameDb;
+
+    // A launch with this test's save folder; a second call is the next launch.
+    private void Start()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        EngineHost.Reset();
+        UnityEngine.Random.InitState(7);
+        Host.BuildScene();
+        Assert.True(Host.Boot());
+        Console.SetOut(log);
+    }
+
+    private static string Run(params string[] commands) => string.Concat(commands.Select(Host.Execute));
+
+    private static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
+
+    private static bool Shown(BaseScene scene) => scene.m_view.activeSelf;
+
+    private static bool Until(Func<bool> done, float seconds = 15f)
+    {
+        for (float t = 0f; t < seconds && !done(); t += EngineHost.FrameTime)
+        {
+            EngineHost.Frame();
+        }
+        return done();
+    }
+
+    private static int Count(string text, string part) => text.Split(part).Length - 1;
+
+    // Opens the endless list from home (its intro on the first opening) and chooses an entry: the
+    // entry's intro alert on the first choice, then its OK button enters the mode.
+    private static void Choose(string entry)
+    {
+        Run("call HomeScene.OnEndlessModeBtnDown");
+        if (Live<HomeScene>().EndlessModeIntroGroup.activeInHierarchy)
+        {
+            Run("call HomeScene.OnEndlessIntroOkBtnDown");
+        }
+        Assert.Equal(GameMgr.SceneEnum.EndlessListShow, Game.curSceneState);
+        Run("call " + entry + ".OnModeChoose");
+        Assert.True(((ModeListComponentBase)Object.FindObjectOfType(typeof(GameMgr).Assembly.GetType(entry))).ModeIntroGroup.activeInHierarchy);
+        Run("call " + entry + ".OnOKBtnDown");
+    }
+
+    // Waits for the hit window of the coming ball and presses the panel that takes the player to
+    // the ball's spot (the left panel goes to A1, the right one to A2/A3; inverted in Invert mode).
+    private static void Return(Core core, bool inverted = false)
+    {
+        Assert.True(Until(() => core.SequenceState == Core.SequenceStates.From && core.IsAbleToHitBack && !core.IsInSwingColddown));
+        bool left = (core.ManAHitPos == "A1") != inverted;
+        Run("call PlayerControlBase." + (left ? "OnLeftPanelDown" : "OnRightPanelDown"));
+        Assert.True(Until(() => core.SequenceState != Core.SequenceStates.From, 0.2f));
+        Assert.Equal(Core.SequenceStates.To, core.SequenceState);
+    }
+
+    private static void Miss(Core core)
+    {
+        Assert.True(Until(() => core.SequenceState == Core.SequenceStates.Lose));
+    }
+
+    [Fact]
+    public void EyesightLevelsShrinkTheTableAReviveKeepsTheScoreAndTheBestScoreIsKept()
+    {
+        Start();
+        Choose("EyesightModeListComponent");
+        EyesightModeScene scene = Live<EyesightModeScene>();
+        Assert.True(Shown(scene));
+        Assert.True(Db.isEndlessEndterAnyMode);
+        Core core = scene.BTCore;
+        while (scene.PlayerScore < 3)
+        {
+            Return(core);
+        }
+        Assert.Equal(0.85f * 0.85f, core.transform.localScale.x, 3);
+
+        Miss(core);
+        Run("wait 1");
+        Assert.True(scene.EndlessResurrectionPopup.ModeIntroGroup.activeInHierarchy);
+        Run("call EndlessResurrectionPopup.OnOKBtnDown", "wait 6");
+        Assert.Contains("[Yodo1 stand-in] reward video shown, watched to the end", log.ToString());
+        Assert.Equal(1, Db.NumOfTodayVideoWatch);
+        Assert.Equal(GameMgr.SceneEnum.EyesightModeScene, Game.curSceneState);
+        Assert.Equal(3, scene.PlayerScore);
+        Assert.False(scene.ResultPage.MainObj.activeInHierarchy && scene.ResultPage.ScoreText.text != "");
+
+        Return(core);
+        Miss(core);
+        Run("wait 4");
+        Assert.Equal(GameMgr.SceneEnum.EyesightModeScene_Retry, Game.curSceneState);
+        Assert.Equal("3", scene.ResultPage.ScoreText.text);
+        Assert.Equal("C", scene.ResultPage.ScoreClassText.text);
+        Assert.Equal(3f, Db.EyesightData.BestScore);
+
+        Run("key escape", "wait 4.5");
+        Assert.Equal(GameMgr.SceneEnum.EyesightModeScene, Game.curSceneState);
+        Assert.Equal(1, scene.PlayerScore);
+        Assert.Equal(1f, core.transform.localScale.x);
+        Miss(core);
+        Run("wait 1", "call EndlessResurrectionPopup.OnCancleBtnDown", "wait 4");
+        Assert.Equal("1", scene.ResultPage.ScoreText.text);
+        Assert.Equal("你是最棒的 3", scene.ResultPage.BestScoreText.text);
+        Assert.Equal("D", scene.ResultPage.ScoreClassText.text);
+        Assert.Equal(3f, Db.EyesightData.BestScore);
+        Assert.Equal("C", Db.EyesightData.ScoreClass);
+
+        Run("call ResultPageBase.OnHomeBtnClick");
+        Assert.True(Shown(Live<HomeScene>()));
+        Start();
+        Run("call HomeScene.OnEndlessModeBtnDown");
+        EyesightModeListComponent entry = Live<EyesightModeListComponent>();
+        Assert.Equal("3", entry.ScoreText.text);
+        Assert.Equal("C", entry.ClassText.text);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ConcentrateScoresTheTimeSurvivedAndPausesWithTheSettingsButton()
+    {
+        Start();
+        Run("call HomeScene.OnEndlessModeBtnDown", "call HomeScene.OnEndlessIntroOkBtnDown",
+            "call HomeScene.OnConcentrationModeBtnDown", "wait 1.1");
+        ConcentrateModeScene scene = Live<ConcentrateModeScene>();
+        Assert.True(Shown(scene));
+        Core core = scene.BTCore;
+        for (int i = 0; i < 4; i++)
+        {
+            Return(core);
+        }
+
+        Run("call Table_Settings.OnSettingBtnDown", "wait 1");
+        Assert.True(scene.PausePage.MainObj.activeInHierarchy);
+        float paused = scene.ConcentrateTime;
+        Run("wait 2");
+        Assert.Equal(paused, scene.ConcentrateTime, 2);
+        Run("call PausePageBase.OnResumeBtnClick", "wait 1");
+        Assert.False(scene.PausePage.MainObj.activeInHierarchy);
+        Assert.False(Live<Table_Settings>().IsSettingShow);
+
+        Miss(core);
+        float time = scene.ConcentrateTime;
+        Assert.True(time > 2f);
+        Run("wait 1", "call EndlessResurrectionPopup.OnCancleBtnDown", "wait 4");
+        Assert.Equal(GameMgr.SceneEnum.ConcentrateModeScene_Retry, Game.curSceneState);
+        Assert.Equal(string.Format("{0:F1}", time).Replace('.', '\''), scene.ResultPage.ScoreText.text);
+        Assert.Equal(time, Db.ConcentrateData.BestScore);
+        Assert.Equal(time < 3f ? "D" : "C", scene.ResultPage.ScoreClassText.text);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void InvertSwapsTheButtonsAndFlipsTheScorePad()
+    {
+        Start();
+        Choose("InvertModeListComponent");
+        InvertModeScene scene = Live<InvertModeScene>();
+        Run("wait 3.5");
+        Assert.True(scene.PlayerControl.HitLeftBtnImage.transform.localPosition.x > scene.PlayerControl.HitRightBtnImage.transform.localPosition.x);
+        Core core = scene.BTCore;
+        for (int i = 0; i < 11; i++)
+        {
+            Return(core, inverted: true);
+        }
+        Run("wait 0.5");
+        Assert.Equal(11, scene.PlayerScore);
+        Assert.Equal("1", scene.ScorePad_one.PlayerScoreTotalText.text);
+        Assert.Equal("1", scene.ScorePad_ten.PlayerScoreTotalText.text);
+
+        Miss(core);
+        Run("wait 1", "call EndlessResurrectionPopup.OnOKBtnDown", "wait 6.5");
+        Assert.Equal(11, scene.PlayerScore);
+        Return(core, inverted: true);
+        Miss(core);
+        Run("wait 4");
+        Assert.Equal(GameMgr.SceneEnum.InvertModeScene_Retry, Game.curSceneState);
+        Assert.Equal("12", scene.ResultPage.ScoreText.text);
+        Assert.Equal("B", scene.ResultPage.ScoreClassText.text);
+        Assert.Equal(12f, Db.InvertData.BestScore);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ImpossibleTestWinsALevelThenLosesToTheResultPage()
+    {
+        Start();
+        Choose("TestModeListComponent");
+        TestModeScene scene = Live<TestModeScene>();
+        Assert.True(Shown(scene));
+        while (scene.PlayerScore < 1)
+        {
+            Return(scene.BTCore);
+        }
+        Run("wait 1.5");
+        Assert.Equal(30f, scene.BTCore.transform.eulerAngles.z, 1);
+
+        Miss(scene.BTCore);
+        Run("wait 4");
+        Assert.Equal("1", scene.ResultPage.ScoreText.text);
+        Assert.Equal("C", scene.ResultPage.ScoreClassText.text);
+        Run("call ResultPageBase.OnRetryBtnClick", "wait 4");
+        Assert.Equal(GameMgr.SceneEnum.TestModeScene, Game.curSceneState);
+        Assert.Equal(0, scene.PlayerScore);
+        Return(scene.BTCore);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void DemoPlaysLosesToItsResultPageAndGoesHome()
+    {
+        Start();
+        Choose("DemoModeListComponent");
+        DemoMode scene = Live<DemoMode>();
+        Assert.True(Shown(scene));
+        Return(scene.BTCore);
+        Return(scene.BTCore);
+        Run("call Table_Settings.OnSettingBtnDown", "call Table_Settings.OnSettingBtnDown");
+        Miss(scene.BTCore);
+        Run("wait 2");
+        Assert.True(scene.ResultPage.MainObj.activeInHierarchy);
+        Assert.Equal("BITCH", scene.ResultPage.ScoreClassText.text);
+        Assert.True(Game.canBack);
+        Run("call ResultPageBase.OnHomeBtnClick");
+        Assert.True(Shown(Live<HomeScene>()));
+        Assert.False(Shown(scene));
+        Assert.Empty(EngineHost.Errors);
+    }
+}
