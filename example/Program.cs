@@ -18,6 +18,12 @@ using Object = UnityEngine.Object;
 
 public static class Host
 {
+    private static readonly string[] HiddenPanels =
+    {
+        "GameAlertGroup", "EndlessModeIntroGroup", "NewRivalsGroup", "ModeIntroGroup", "MainObj", "ReviveGroup",
+        "RuleAlertGroup", "SkipAlert1Group", "SkipAlert2Group", "TutorialGroup", "ShareGIFGroup", "BridgeGroup", "HomeBtnGroup",
+    };
+
     public static void Main()
     {
         BuildScene();
@@ -90,6 +96,12 @@ public static class Host
         {
             bridge.TestBridgeImage[0].transform.SetParent(bridge.TestScrollContent, false);
             new GameObject("Defeated Image").AddComponent<Image>().transform.SetParent(bridge.TestBridgeImage[0].transform, false);
+        }
+
+        // Popups and panels start hidden, as the scene file keeps them until the code shows them.
+        foreach (GameObject panel in EngineHost.LiveObjects().Where(g => HiddenPanels.Contains(g.name)))
+        {
+            panel.SetActive(false);
         }
 
         // The cross-sell popup as the project's Resources folder holds it, with its buttons wired.

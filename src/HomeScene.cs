@@ -805,6 +805,7 @@ public class HomeScene : BaseScene
         StopCoroutine("HomeBallAnimation");
 
         Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.EyesightMode;
+        TechMgr.Datastore.GameDb.isEndlessEndterAnyMode = true;
         Home_PlayBtnImage.raycastTarget = false;
         RentelorTournamentBtnImage.raycastTarget = false;
         if (!Home_BallRig2d.simulated)
@@ -869,6 +870,7 @@ public class HomeScene : BaseScene
         StopCoroutine("HomeBallAnimation");
 
         Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.ConcentrateMode;
+        TechMgr.Datastore.GameDb.isEndlessEndterAnyMode = true;
         Home_PlayBtnImage.raycastTarget = false;
         RentelorTournamentBtnImage.raycastTarget = false;
         if (!Home_BallRig2d.simulated)
@@ -933,6 +935,7 @@ public class HomeScene : BaseScene
         StopCoroutine("HomeBallAnimation");
 
         Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.InvertMode;
+        TechMgr.Datastore.GameDb.isEndlessEndterAnyMode = true;
         Home_PlayBtnImage.raycastTarget = false;
         RentelorTournamentBtnImage.raycastTarget = false;
         if (!Home_BallRig2d.simulated)

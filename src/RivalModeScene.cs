@@ -72,6 +72,8 @@ public class RivalModeScene : BaseScene
         this.PlayerControl.OnRightPanelDownDelegate += PlayerControlBase_GoRight;
         if (IsTournament)
         {
+            // The tournament ladder's loops run over GameDb.ExtraRivalCount: its rivals.
+            TechMgr.Datastore.GameDb.ExtraRivalCount = this.TournamentBridge.totalEnemyNum;
             this.TournamentBridge.Init();
         }
         else

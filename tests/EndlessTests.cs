@@ -99,7 +99,7 @@ public class EndlessTests : IDisposable
         Miss(core);
         Run("wait 1");
         Assert.True(scene.EndlessResurrectionPopup.ModeIntroGroup.activeInHierarchy);
-        Run("call EndlessResurrectionPopup.OnOKBtnDown", "wait 6");
+        Run("call EndlessResurrectionPopup.OnOKBtnDown", "wait 3.5");
         Assert.Contains("[Yodo1 stand-in] reward video shown, watched to the end", log.ToString());
         Assert.Equal(1, Db.NumOfTodayVideoWatch);
         Assert.Equal(GameMgr.SceneEnum.EyesightModeScene, Game.curSceneState);
@@ -118,6 +118,10 @@ public class EndlessTests : IDisposable
         Assert.Equal(GameMgr.SceneEnum.EyesightModeScene, Game.curSceneState);
         Assert.Equal(1, scene.PlayerScore);
         Assert.Equal(1f, core.transform.localScale.x);
+        Run("call Table_Settings.OnSettingBtnDown", "wait 1");
+        Assert.True(scene.PausePage.MainObj.activeInHierarchy);
+        Run("key escape", "wait 1");
+        Assert.False(scene.PausePage.MainObj.activeInHierarchy);
         Miss(core);
         Run("wait 1", "call EndlessResurrectionPopup.OnCancleBtnDown", "wait 4");
         Assert.Equal("1", scene.ResultPage.ScoreText.text);
@@ -178,6 +182,10 @@ public class EndlessTests : IDisposable
         InvertModeScene scene = Live<InvertModeScene>();
         Run("wait 3.5");
         Assert.True(scene.PlayerControl.HitLeftBtnImage.transform.localPosition.x > scene.PlayerControl.HitRightBtnImage.transform.localPosition.x);
+        Run("call Table_Settings.OnSettingBtnDown", "wait 1");
+        Assert.True(scene.PausePage.MainObj.activeInHierarchy);
+        Run("call PausePageBase.OnResumeBtnClick", "wait 1");
+        Assert.False(scene.PausePage.MainObj.activeInHierarchy);
         Core core = scene.BTCore;
         for (int i = 0; i < 11; i++)
         {
@@ -189,7 +197,7 @@ public class EndlessTests : IDisposable
         Assert.Equal("1", scene.ScorePad_ten.PlayerScoreTotalText.text);
 
         Miss(core);
-        Run("wait 1", "call EndlessResurrectionPopup.OnOKBtnDown", "wait 6.5");
+        Run("wait 1", "call EndlessResurrectionPopup.OnOKBtnDown", "wait 3.5");
         Assert.Equal(11, scene.PlayerScore);
         Return(core, inverted: true);
         Miss(core);
@@ -219,7 +227,7 @@ public class EndlessTests : IDisposable
         Run("wait 4");
         Assert.Equal("1", scene.ResultPage.ScoreText.text);
         Assert.Equal("C", scene.ResultPage.ScoreClassText.text);
-        Run("call ResultPageBase.OnRetryBtnClick", "wait 4");
+        Run("call ResultPageBase.OnRetryBtnClick", "wait 2");
         Assert.Equal(GameMgr.SceneEnum.TestModeScene, Game.curSceneState);
         Assert.Equal(0, scene.PlayerScore);
         Return(scene.BTCore);
@@ -245,5 +253,98 @@ public class EndlessTests : IDisposable
         Assert.True(Shown(Live<HomeScene>()));
         Assert.False(Shown(scene));
         Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void GradeBandsIncludeTheirLowerBoundAndScoresOutsideEveryBandGetS()
+    {
+        Start();
+        Func<float, string> eyesight = x => Live<EyesightModeScene>().GetScoreClass(x).className;
+        Func<float, string> concentrate = x => Live<ConcentrateModeScene>().GetScoreClass(x).className;
+        Func<float, string> invert = x => Live<InvertModeScene>().GetScoreClass(x).className;
+        Func<float, string> test = x => Live<TestModeScene>().GetScoreClass(x).className;
+        Assert.Equal(new[] { "D", "C", "B", "A", "S", "S" }, new[] { 1f, 3f, 5f, 12.9f, 13f, 0.5f }.Select(eyesight));
+        Assert.Equal(new[] { "D", "C", "B", "A", "S" }, new[] { 0f, 7.99f, 8f, 27.9f, 28f }.Select(concentrate));
+        Assert.Equal(new[] { "D", "C", "B", "A", "S", "S" }, new[] { 4.9f, 5f, 12f, 13f, 20f, -1f }.Select(invert));
+        Assert.Equal(new[] { "D", "C", "B", "A", "S", "S" }, new[] { 0f, 1f, 3f, 5f, 7f, 100f }.Select(test));
+    }
+
+    [Fact]
+    public void BestScoreIsReplacedOnlyByAHigherScoreWithItsGrade()
+    {
+        Start();
+        Db.InvertData.HasPlay = true;
+        Db.InvertData.BestScore = 12f;
+        Db.InvertData.ScoreClass = "kept";
+        Db.InvertData.BadgeColor = "ffa750FF";
+        Choose("InvertModeListComponent");
+        InvertModeScene scene = Live<InvertModeScene>();
+        foreach (int score in new[] { 12, 13 })
+        {
+            Assert.True(Until(() => scene.BTCore.SequenceState == Core.SequenceStates.From && scene.BTCore.IsAbleToHitBack));
+            scene.PlayerScore = score;
+            Miss(scene.BTCore);
+            Run("wait 1", "call EndlessResurrectionPopup.OnCancleBtnDown", "wait 4");
+            Assert.Equal(score + "", scene.ResultPage.ScoreText.text);
+            Run("key escape", "wait 1");
+        }
+        Assert.Equal(13f, Db.InvertData.BestScore);
+        Assert.Equal("A", Db.InvertData.ScoreClass);
+        Assert.Equal("ff9376FF", Db.InvertData.BadgeColor);
+        Start();
+        Assert.Equal(13f, Db.InvertData.BestScore);
+    }
+
+    [Fact]
+    public void AWatchedVideoCountsOnceAndOnceTheDailyQuotaIsUsedTheReviveGoesToTheResultPage()
+    {
+        Start();
+        Run("call HomeScene.OnEndlessModeBtnDown", "call HomeScene.OnEndlessIntroOkBtnDown",
+            "call HomeScene.OnConcentrationModeBtnDown", "wait 1.1");
+        ConcentrateModeScene scene = Live<ConcentrateModeScene>();
+        Db.NumOfTodayVideoWatch = TechMgr.Remote.Config.AdVideoWatchLimitPerDay - 1;
+        Db.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day;
+        Miss(scene.BTCore);
+        Run("wait 1", "call EndlessResurrectionPopup.OnOKBtnDown", "wait 6");
+        Assert.Equal(TechMgr.Remote.Config.AdVideoWatchLimitPerDay, Db.NumOfTodayVideoWatch);
+        Assert.True(Db.RunOutOfVideoQuota);
+        Assert.Equal(GameMgr.SceneEnum.ConcentrateModeScene, Game.curSceneState);
+
+        // The second loss of the run offers no revive; the retried run offers one, but no video is left.
+        Miss(scene.BTCore);
+        Run("wait 3");
+        Assert.Equal(GameMgr.SceneEnum.ConcentrateModeScene_Retry, Game.curSceneState);
+        Run("key escape", "wait 1");
+        Miss(scene.BTCore);
+        Run("wait 1", "call EndlessResurrectionPopup.OnOKBtnDown", "wait 3");
+        Assert.Equal(GameMgr.SceneEnum.ConcentrateModeScene_Retry, Game.curSceneState);
+        Assert.True(scene.ResultPage.MainObj.activeInHierarchy);
+        Assert.Equal(1, Count(log.ToString(), "reward video shown"));
+        Assert.Equal(TechMgr.Remote.Config.AdVideoWatchLimitPerDay, Db.NumOfTodayVideoWatch);
+    }
+
+    [Fact]
+    public void InterstitialsShowOnTheFifthCallThenEverySecondAndInEndlessModeByTheRemoteRules()
+    {
+        Start();
+        Game.yodo1AdNumOfAttempt = 0;
+        string shown = "[Yodo1 stand-in] interstitial ad shown";
+        var counts = Enumerable.Range(1, 9).Select(i => { Game.ShowAdInterstitial(); return Count(log.ToString(), shown); }).ToArray();
+        Assert.Equal(new[] { 0, 0, 0, 0, 1, 1, 2, 2, 3 }, counts);
+
+        // The endless rules "1,90,3,45": more than 1 attempt after 90 s, or more than 3 after 45 s.
+        Assert.Equal("1,90,3,45", TechMgr.Remote.Config.AdInterstitialShowLogic_EndlessMode);
+        TechMgr.Remote.Config.OGCrossSellInterstitialShowProbability = 0;
+        Run("wait 50");
+        Game.numOfAttempt_endless = 3;
+        Game.ShowInterStitialWithCondition_Endless();
+        Assert.Equal(3, Count(log.ToString(), shown));
+        Game.numOfAttempt_endless = 4;
+        Game.ShowInterStitialWithCondition_Endless();
+        Assert.Equal(4, Count(log.ToString(), shown));
+        Assert.Equal(0, Game.numOfAttempt_endless);
+        Game.numOfAttempt_endless = 4;
+        Game.ShowInterStitialWithCondition_Endless();
+        Assert.Equal(4, Count(log.ToString(), shown));
     }
 }

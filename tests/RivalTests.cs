@@ -144,6 +144,7 @@ public class RivalTests : IDisposable
         Assert.True(PlayRally(scene, true));
         WaitFor(() => Db.OGTournamentStageOrder == 1);
         Assert.Equal(0, Db.OutterStageOrder);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

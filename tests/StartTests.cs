@@ -219,4 +219,24 @@ public class StartTests : IDisposable
         Assert.True(Shown<HomeScene>());
         Assert.Equal(GameMgr.SceneEnum.HomeScene, Game.curSceneState);
     }
+
+    [Fact]
+    public void EndlessModeUnlocksOnTheHomeScreenOnlyFromTheRemoteStageWithTheTutorialPassed()
+    {
+        Start();
+        Assert.False(TechMgr.Datastore.GameDb.isEndlessModeShow);
+        TechMgr.Datastore.GameDb.isTutorialPass = true;
+        TechMgr.Datastore.GameDb.OutterStageOrder = TechMgr.Remote.Config.EndlessModeShowFromStage - 1;
+        Run("pause");
+
+        Start();
+        Assert.False(TechMgr.Datastore.GameDb.isEndlessModeShow);
+        TechMgr.Datastore.GameDb.OutterStageOrder++;
+        Run("pause");
+
+        Start();
+        HomeScene home = UnityEngine.Object.FindObjectOfType<HomeScene>();
+        Assert.True(TechMgr.Datastore.GameDb.isEndlessModeShow);
+        Assert.Equal(new Vector3(-205, -726.8f, 0), home.EndlessModeBtnShadowImage.rectTransform.localPosition);
+    }
 }

@@ -3,25 +3,25 @@
 // Written from the game's calls, not from Unity's source.
 //
 // INSPECTOR AUTO-FILL (done by AddComponent, for a scene's inspector links; not Unity behaviour):
-//  * Only fields declared in the game's own classes (not in these stand-ins) are filled; instance
-//    fields that are public or [SerializeField], not [NonSerialized], not [HideInInspector], not
-//    readonly, and whose value is still null after the constructor.
-//  * Art (Sprite, Texture, Texture2D, AudioClip, Material, Font): a blank placeholder named after the field.
+//  * Only fields declared in the game's own classes (not in these stand-ins) are filled: instance
+//    fields that Unity serializes (public or [SerializeField], not [NonSerialized], not readonly, of
+//    a storable type) whose value is still null after the constructor. The links below are not made
+//    for [HideInInspector] fields.
+//  * Art (Sprite, Texture, Texture2D, AudioClip): a blank placeholder named after the field.
 //  * GameObject: a new active child GameObject named after the field. A field whose name contains
 //    "prefab" (any case) instead gets a new prefab-like asset object, outside the scene.
 //  * A concrete Component type (a UI part, Transform/RectTransform, Rigidbody2D, AudioSource, a game
 //    MonoBehaviour, ...): a new active child GameObject named after the field holding a new component
 //    of that type (the child's own transform for Transform/RectTransform). A Canvas child also gets a
 //    CanvasScaler, as a UI canvas has. Abstract types stay null.
-//  * Arrays of art or components: a null array becomes EngineHost.AutoFillArrayLength (10) elements;
+//  * Arrays of art or components: a null array becomes 10 elements;
 //    null elements of an existing array are filled; children are named "Field[i]". Lists are not filled.
 //  * As Unity's serializer does for any serialized field (HideInInspector ones too): a null string
 //    becomes "", a null List<T> an empty list, a null array of plain data an empty array, a null
 //    [Serializable] class a new instance.
 //  * The new component's own fields are filled the same way (children first, then the component's
 //    Awake). Recursion guard: a type already being filled higher up the chain is left null, and the
-//    chain is cut at depth EngineHost.AutoFillMaxDepth (6).
-//  * EngineHost.AutoFill = false turns it off.
+//    chain is cut at depth 6.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,24 +31,10 @@ using System.Reflection;
 namespace UnityEngine
 {
     public class YieldInstruction { }
+    /// <summary>Resumes once this much scaled time has passed.</summary>
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
+    /// <summary>Resumes at the end of the frame (after LateUpdate and OnGUI).</summary>
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting => !p(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting => p(); }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -59,16 +45,13 @@ namespace UnityEngine
         internal float resumeAt;       // for WaitForSeconds (scaled time)
         internal int frameStepped;     // frame of the last step (a yield null resumes on a later frame)
         internal bool done;
-        internal bool Contains(IEnumerator e) => stack.Contains(e);
     }
 
     /// <summary>The host of the engine stand-in: frames, input, clicks, pause, reset.</summary>
     public static class EngineHost
     {
         public const float FrameTime = 1f / 60f;
-        public static bool AutoFill = true;
-        public static int AutoFillArrayLength = 10;
-        public static int AutoFillMaxDepth = 6;
+        const int AutoFillArrayLength = 10, AutoFillMaxDepth = 6;
         /// <summary>Exceptions thrown by messages and coroutines (logged and kept, as Unity goes on).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -76,7 +59,6 @@ namespace UnityEngine
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
-        static readonly List<(MonoBehaviour mb, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
         static readonly Queue<string> guiClicks = new Queue<string>();
         static bool inEndOfFrame;
         internal static string CurrentGuiClick;
@@ -89,9 +71,8 @@ namespace UnityEngine
             Time.BeginFrame(FrameTime);
             Input.BeginFrame();
             foreach (var mb in Behaviours()) if (mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Invoke(mb, "Start", null); }
-            foreach (var rb in FindAll(typeof(Rigidbody2D), false).ToArray()) ((Rigidbody2D)rb).Step(Time.deltaTime);
+            foreach (var rb in FindAll(typeof(Rigidbody2D)).ToArray()) ((Rigidbody2D)rb).Step(Time.deltaTime);
             foreach (var mb in Behaviours()) if (mb.started && mb.isActiveAndEnabled) Invoke(mb, "Update", null);
-            RunInvokes();
             StepCoroutines(false);
             foreach (var mb in Behaviours()) if (mb.started && mb.isActiveAndEnabled) Invoke(mb, "LateUpdate", null);
             GuiPass();
@@ -112,9 +93,10 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) { go.destroyed = true; foreach (var c in go.components) { c.destroyed = true; if (c is MonoBehaviour mb) mb.coroutines.Clear(); } }
-            objects.Clear(); routines.Clear(); toDestroy.Clear(); invokes.Clear(); guiClicks.Clear(); resources.Clear();
+            objects.Clear(); routines.Clear(); toDestroy.Clear(); guiClicks.Clear(); resources.Clear();
             CurrentGuiClick = null; GuiClickTaken = false; Errors.Clear();
-            Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset();
+            Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset(); steppedInEof.Clear();
+            Screen.width = 1080; Screen.height = 1920;
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Reload();
         }
@@ -125,16 +107,16 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationPause(paused) to every live MonoBehaviour on an active object.</summary>
         public static void SetPause(bool paused)
         {
-            foreach (var mb in Behaviours()) if (mb.go.activeInHierarchy) Invoke(mb, "OnApplicationPause", paused);
+            foreach (var mb in Behaviours()) if (mb.gameObject.activeInHierarchy) Invoke(mb, "OnApplicationPause", paused);
         }
 
         /// <summary>Presses the active, interactable UI Button whose object is named `name`; else sends a
-        /// pointer press to the active object of that name (IPointerDown/Up/ClickHandler, see Pointer);
+        /// pointer press to the active object of that name (IPointerDown/UpHandler, see Pointer);
         /// else runs one frame with an IMGUI click queued so GUI.Button(rect, name) returns true.
         /// Returns whether something took the click.</summary>
         public static bool Click(string name)
         {
-            var btn = FindAll(typeof(UI.Button), false).Cast<UI.Button>().FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
+            var btn = FindAll(typeof(UI.Button)).Cast<UI.Button>().FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
             if (btn != null) { btn.onClick.Invoke(); return true; }
             var target = LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
             if (target != null && Pointer(target)) return true;
@@ -146,12 +128,12 @@ namespace UnityEngine
             return taken;
         }
 
-        /// <summary>A press on `target` as the EventSystem delivers it: OnPointerDown, OnPointerUp and
-        /// OnPointerClick each go to the first object up from `target` (itself included) that has an
-        /// active handler, with pointerCurrentRaycast.gameObject = target.</summary>
+        /// <summary>A press on `target` as the EventSystem delivers it: OnPointerDown and OnPointerUp each
+        /// go to the first object up from `target` (itself included) that has an active handler, with
+        /// pointerCurrentRaycast.gameObject = target.</summary>
         static bool Pointer(GameObject target)
         {
-            var data = new EventSystems.PointerEventData(null) { pointerCurrentRaycast = new EventSystems.RaycastResult { gameObject = target }, clickCount = 1 };
+            var data = new EventSystems.PointerEventData(null) { pointerCurrentRaycast = new EventSystems.RaycastResult { gameObject = target } };
             bool any = false;
             bool Send<T>(Action<T> call) where T : class
             {
@@ -169,7 +151,6 @@ namespace UnityEngine
             }
             any |= Send<EventSystems.IPointerDownHandler>(h => h.OnPointerDown(data));
             any |= Send<EventSystems.IPointerUpHandler>(h => h.OnPointerUp(data));
-            any |= Send<EventSystems.IPointerClickHandler>(h => h.OnPointerClick(data));
             return any;
         }
 
@@ -187,11 +168,11 @@ namespace UnityEngine
         internal static void Register(GameObject go) { if (!go.isAsset) objects.Add(go); }
         static IEnumerable<MonoBehaviour> Behaviours() => objects.ToArray().SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().Where(m => !m.destroyed);
 
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindAll(Type type)
         {
             foreach (var go in objects.ToArray())
             {
-                if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
+                if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (var c in go.components.ToArray()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
@@ -227,14 +208,14 @@ namespace UnityEngine
         }
 
         // ------------------------------------------------------------------ lifecycle
-        internal static Component AddComponent(GameObject go, Type type, bool fill)
+        internal static Component AddComponent(GameObject go, Type type)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) throw new ArgumentException("cannot add component " + type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = go;
             go.components.Add(c);
-            if (fill && AutoFill) AutoFillFields(c, new List<Type>());
+            AutoFillFields(c, new List<Type>());
             if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
             return c;
         }
@@ -243,7 +224,7 @@ namespace UnityEngine
         {
             if (mb.destroyed) return;
             if (!mb.awoken) { mb.awoken = true; Invoke(mb, "Awake", null); }
-            if (!mb.destroyed && mb.enabled && !mb.onEnableCalled && mb.go.activeInHierarchy) { mb.onEnableCalled = true; Invoke(mb, "OnEnable", null); }
+            if (!mb.destroyed && mb.enabled && !mb.onEnableCalled && mb.gameObject.activeInHierarchy) { mb.onEnableCalled = true; Invoke(mb, "OnEnable", null); }
         }
 
         internal static void EnabledChanged(MonoBehaviour mb, bool on)
@@ -288,13 +269,13 @@ namespace UnityEngine
                 foreach (var g in all)
                     foreach (var mb in g.components.OfType<MonoBehaviour>().ToArray())
                         if (mb.awoken) Invoke(mb, "OnDestroy", null);
-                go.transform.parentT?.children.Remove(go.transform);
+                go.transform.parentT?.children.RemoveAll(x => ReferenceEquals(x, go.transform));
                 go.transform.parentT = null;
                 foreach (var g in all)
                 {
                     g.destroyed = true;
                     foreach (var c in g.components) { c.destroyed = true; if (c is MonoBehaviour mb) { foreach (var r in mb.coroutines.ToArray()) StopCoroutine(r); } }
-                    objects.Remove(g);
+                    objects.RemoveAll(x => ReferenceEquals(x, g));
                 }
             }
             else if (o is Transform) DestroyNow(((Component)o).gameObject);
@@ -307,7 +288,7 @@ namespace UnityEngine
                     if (mb.awoken) Invoke(mb, "OnDestroy", null);
                 }
                 c.destroyed = true;
-                c.gameObject?.components.Remove(c);
+                c.gameObject?.components.RemoveAll(x => ReferenceEquals(x, c));
             }
             else o.destroyed = true;
         }
@@ -316,7 +297,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
         {
             var co = new Coroutine { owner = mb, methodName = name };
-            if (!mb.go.activeInHierarchy)
+            if (!mb.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 co.done = true;
@@ -338,6 +319,9 @@ namespace UnityEngine
 
         static bool Ready(Coroutine co, bool endOfFrame)
         {
+            // Only a WaitForEndOfFrame resumes in the frame it was yielded in; anything else waits at
+            // least for the next frame.
+            if (!endOfFrame && co.frameStepped >= Time.frameCount) return false;
             switch (co.wait)
             {
                 case WaitForEndOfFrame _: return endOfFrame && co.frameStepped <= Time.frameCount && !(co.frameStepped == Time.frameCount && WasStepInEof(co));
@@ -345,7 +329,6 @@ namespace UnityEngine
                 case Coroutine other: return !endOfFrame && other.done;
                 case WWW www: return !endOfFrame && www.isDone;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
-                case CustomYieldInstruction cy: return !endOfFrame && !cy.keepWaiting;
                 default: return !endOfFrame && co.frameStepped < Time.frameCount;
             }
         }
@@ -357,7 +340,7 @@ namespace UnityEngine
             if (endOfFrame) steppedInEof.Clear();
             foreach (var co in routines.ToArray())
             {
-                if (co.done || co.owner.destroyed || !co.owner.go.activeInHierarchy) continue;
+                if (co.done || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) continue;
                 if (!Ready(co, endOfFrame)) continue;
                 Step(co);
             }
@@ -381,7 +364,7 @@ namespace UnityEngine
                     continue;
                 }
                 var y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.wait = y;
                 if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
                 if (y is Coroutine other && other.done) continue;
@@ -389,27 +372,10 @@ namespace UnityEngine
             }
         }
 
-        // ------------------------------------------------------------------ Invoke / InvokeRepeating
-        internal static void InvokeLater(MonoBehaviour mb, string method, float time, float repeat) => invokes.Add((mb, method, Time.time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => ReferenceEquals(i.mb, mb) && i.method == method);
-        static void RunInvokes()
-        {
-            foreach (var inv in invokes.ToArray())
-            {
-                if (inv.at > Time.time) continue;
-                invokes.Remove(inv);
-                if (inv.mb.destroyed) continue;
-                if (inv.repeat > 0) invokes.Add((inv.mb, inv.method, inv.at + inv.repeat, inv.repeat));
-                if (inv.mb.isActiveAndEnabled) Invoke(inv.mb, inv.method, null);
-            }
-        }
-
         // ------------------------------------------------------------------ IMGUI
         static void GuiPass()
         {
             CurrentGuiClick = guiClicks.Count > 0 ? guiClicks.Peek() : null;
-            GUI.Drawn.Clear();
             foreach (var mb in Behaviours()) if (mb.started && mb.isActiveAndEnabled) Invoke(mb, "OnGUI", null);
             if (GuiClickTaken && guiClicks.Count > 0) guiClicks.Dequeue();
             CurrentGuiClick = null;
@@ -419,18 +385,10 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool worldStays)
         {
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, new Dictionary<object, object>(), false);
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
             if (!(original is GameObject) && !(original is Component))
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>(), true);
-                copy.name = original.name;
+                var copy = original.ShallowCopy();
+                copy.name = original.name + "(Clone)";
                 return copy;
             }
             var srcRoot = original as GameObject ?? ((Component)original).gameObject;
@@ -438,10 +396,10 @@ namespace UnityEngine
             var pairs = new List<(GameObject src, GameObject dst)>();
             GameObject Build(GameObject src, Transform p)
             {
-                var dst = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+                var dst = new GameObject(src.name, true) { tag = src.tag };
                 map[src] = dst;
                 map[src.transform] = dst.transform;
-                if (!src.activeSelf) SetSelf(dst, false);
+                dst.selfActive = src.selfActive;
                 if (p != null) { dst.transform.parentT = p; p.children.Add(dst.transform); }
                 pairs.Add((src, dst));
                 foreach (var ch in src.transform.children.ToArray()) if (!ch.destroyed) Build(ch.gameObject, dst.transform);
@@ -474,9 +432,7 @@ namespace UnityEngine
             return (Object)map[original];
         }
 
-        static void SetSelf(GameObject g, bool v) => typeof(GameObject).GetField("selfActive", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(g, v);
-
-        static readonly HashSet<string> engineFields = new HashSet<string> { "go", "destroyed", "awoken", "started", "onEnableCalled", "coroutines", "instanceId", "parentT", "children", "components", "isAsset" };
+        static readonly HashSet<string> engineFields = new HashSet<string> { "<gameObject>k__BackingField", "destroyed", "awoken", "started", "onEnableCalled", "coroutines", "instanceId", "parentT", "children", "components", "isAsset", "selfActive" };
 
         /// <summary>Copies fields like Unity's serializer would: every state field of the stand-ins, the
         /// serialized fields of game classes; references into the copied hierarchy are remapped.</summary>
@@ -493,8 +449,22 @@ namespace UnityEngine
                 }
         }
 
-        static bool IsSerialized(FieldInfo f) =>
-            !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsStatic;
+        /// <summary>A field Unity's serializer keeps: public or [SerializeField], not [NonSerialized],
+        /// not static/const/readonly, of a type it can store.</summary>
+        internal static bool IsSerialized(FieldInfo f) =>
+            !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+            && !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && CanSerialize(f.FieldType, 0);
+
+        static bool CanSerialize(Type t, int depth)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(Events.UnityEventBase).IsAssignableFrom(t)) return true;
+            if (depth > 1) return false;
+            if (t.IsArray) return t.GetArrayRank() == 1 && CanSerialize(t.GetElementType(), depth + 1);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return CanSerialize(t.GetGenericArguments()[0], depth + 1);
+            if (t.IsValueType) return t.Assembly == typeof(EngineHost).Assembly || t.IsDefined(typeof(SerializableAttribute), false);
+            return t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+                   && !typeof(IDictionary).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
+        }
 
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
         {
@@ -535,7 +505,7 @@ namespace UnityEngine
         }
 
         // ------------------------------------------------------------------ inspector auto-fill
-        static readonly Type[] artTypes = { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Material), typeof(Font) };
+        static readonly Type[] artTypes = { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(AudioClip) };
         static bool IsArt(Type t) => artTypes.Contains(t);
         static bool IsFillableComponent(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters;
 
@@ -613,8 +583,8 @@ namespace UnityEngine
             var comp = (Component)Activator.CreateInstance(ft, true);
             comp.gameObject = child;
             child.components.Add(comp);
-            if (AutoFill) AutoFillFields(comp, chain);
-            if (comp is Canvas && child.GetComponent<UI.CanvasScaler>() == null) AddComponent(child, typeof(UI.CanvasScaler), false);
+            AutoFillFields(comp, chain);
+            if (comp is Canvas) { var cs = new UI.CanvasScaler { gameObject = child }; child.components.Add(cs); }
             if (comp is MonoBehaviour mb && child.activeInHierarchy) Wake(mb);
             return comp;
         }

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
@@ -28,15 +27,10 @@ namespace UnityEngine
         string err;
         readonly CancellationTokenSource cts = new CancellationTokenSource();
 
-        public string url { get; }
-        public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-
+        /// <summary>GET, or POST when postData is given; the request runs in the background.</summary>
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             task = Task.Run(() => Fetch(url, postData, headers));
         }
 
@@ -59,8 +53,6 @@ namespace UnityEngine
                 }
                 using var resp = await client.SendAsync(req, cts.Token).ConfigureAwait(false);
                 body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key] = string.Join(", ", h.Value);
-                responseHeaders["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
             }
             catch (Exception e) { err = e is TaskCanceledException ? "Request timeout" : e.InnerException?.Message ?? e.Message; }
@@ -68,16 +60,13 @@ namespace UnityEngine
         }
 
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
+        /// <summary>Null on success; "404 Not Found" for an HTTP error status; the failure's message else.</summary>
         public string error { get { Wait(); return err; } }
         public byte[] bytes { get { Wait(); return body; } }
         public string text { get { Wait(); return Encoding.UTF8.GetString(body); } }
         public int bytesDownloaded => done ? body.Length : 0;
-        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         // Read before done (no coroutine yield): block until the answer is in, so callers see a result.
         void Wait() { if (!done) task.Wait(); }
         public void Dispose() { if (!done) cts.Cancel(); }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
     }
 }

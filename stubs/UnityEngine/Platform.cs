@@ -20,11 +20,10 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        /// <summary>Scales time and deltaTime (and so WaitForSeconds); 0 stops them.</summary>
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        static float levelLoadTime;
+        internal const float fixedDeltaTime = 0.02f;
         internal static void BeginFrame(float dt)
         {
             frameCount++;
@@ -33,30 +32,18 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
-        internal static void LevelLoaded() => levelLoadTime = time;
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1; frameCount = 0; }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-    }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
     }
 
+    public enum KeyCode { None = 0, Escape = 27 }
+
+    /// <summary>Keys pressed with EngineHost.PressKey: down (and held) during the next frame, up the frame after.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> next = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -71,32 +58,18 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
         public static bool GetKey(KeyCode k) => down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-        public static bool GetMouseButtonDown(int b) => false;
-        public static bool GetMouseButtonUp(int b) => false;
-        public static bool GetMouseButton(int b) => false;
-        public static int touchCount => 0;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool multiTouchEnabled { get; set; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41 }
 
     public static class Application
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get; set; }
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get; set; } = "1.0";
-        public static string identifier { get; set; } = "com.example.game";
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "Company";
-        public static string unityVersion => "stand-in";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        /// <summary>The setting PERSISTENT_DATA_PATH, else ./savedata (created when read).</summary>
         public static string persistentDataPath
         {
             get
@@ -108,27 +81,22 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
-        public static string dataPath => Directory.GetCurrentDirectory();
-        public static string streamingAssetsPath => Path.Combine(Directory.GetCurrentDirectory(), "StreamingAssets");
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>Opened URLs, in order (the stand-in only logs them).</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("[Application] OpenURL " + url); }
         public static bool QuitRequested { get; private set; }
         public static void Quit() { QuitRequested = true; Debug.Log("[Application] Quit"); }
-        internal static void Reset() { QuitRequested = false; OpenedUrls.Clear(); }
+        internal static void Reset() { QuitRequested = false; OpenedUrls.Clear(); platform = RuntimePlatform.LinuxPlayer; isEditor = false; targetFrameRate = -1; systemLanguage = SystemLanguage.English; }
     }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    /// <summary>Kept in memory and in the file "PlayerPrefs.json" under persistentDataPath (written by Save()
-    /// and by every Set, so a later run sees them).</summary>
+    /// <summary>Kept in memory and in the file "PlayerPrefs.json" under persistentDataPath, written by
+    /// Save() and by every change, so a later run (or a test after EngineHost.Reset) sees them.</summary>
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> data;
+        static Dictionary<string, string> data;
         static string loadedFrom;
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-        static Dictionary<string, object> Data
+        static Dictionary<string, string> Data
         {
             get
             {
@@ -139,34 +107,19 @@ namespace UnityEngine
         static void Load()
         {
             loadedFrom = FilePath;
-            data = new Dictionary<string, object>();
+            data = new Dictionary<string, string>();
             try
             {
-                if (File.Exists(loadedFrom))
-                    foreach (var p in JObject.Parse(File.ReadAllText(loadedFrom)).Properties())
-                        data[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)(long)p.Value : p.Value.Type == JTokenType.Float ? (object)(float)(double)p.Value : (string)p.Value;
+                if (File.Exists(loadedFrom)) data = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(loadedFrom)) ?? data;
             }
             catch (Exception e) { Debug.LogWarning("[PlayerPrefs] unreadable file, starting empty: " + e.Message); }
         }
         internal static void Reload() => data = null;
-        public static void Save()
-        {
-            var path = FilePath;
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, JsonConvert.SerializeObject(Data, Formatting.Indented));
-        }
-        static void Set(string k, object v) { Data[k] = v; Save(); }
-        public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data, Formatting.Indented));
+        public static void SetString(string key, string value) { Data[key] = value ?? ""; Save(); }
         public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static string GetString(string key, string defaultValue) => Data.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
     }
 
@@ -179,9 +132,6 @@ namespace UnityEngine
             if (o is null) Debug.LogWarning("[Resources] nothing registered at '" + path + "'");
             return o;
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, Type type) { var o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(true);
     }
 
     /// <summary>Hands the JSON work to Newtonsoft.Json, on the fields Unity would serialize
@@ -192,8 +142,7 @@ namespace UnityEngine
         {
             protected override List<MemberInfo> GetSerializableMembers(Type t) =>
                 t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                 .Where(f => !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly)
-                 .Cast<MemberInfo>().ToList();
+                 .Where(EngineHost.IsSerialized).Cast<MemberInfo>().ToList();
             protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(MemberInfo m, MemberSerialization ms)
             {
                 var p = base.CreateProperty(m, ms);
@@ -245,11 +194,12 @@ namespace UnityEngine
             (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             return JsonConvert.SerializeObject(obj, Settings(prettyPrint));
         }
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            var o = JsonConvert.DeserializeObject(json, type, Settings(false));
+            if (string.IsNullOrEmpty(json)) return default;
+            T o;
+            try { o = JsonConvert.DeserializeObject<T>(json, Settings(false)); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
             (o as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             return o;
         }
@@ -258,72 +208,34 @@ namespace UnityEngine
         {
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
             if (string.IsNullOrEmpty(json)) return;
-            JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false));
+            try { JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false)); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
             (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     /// <summary>Writes to standard output.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-        public static ILogger unityLogger { get; } = new Logger();
         static void Write(string level, object message) => Console.Out.WriteLine(level + (message == null ? "Null" : message.ToString()));
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e);
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
-    public interface ILogger { bool logEnabled { get; set; } }
-    class Logger : ILogger { public bool logEnabled { get; set; } = true; }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ContextMenu : Attribute { public ContextMenu(string name) { } }
-    [AttributeUsage(AttributeTargets.Method)]
-    public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     public interface ISerializationCallbackReceiver
     {
         void OnBeforeSerialize();
         void OnAfterDeserialize();
-    }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier { get; set; } = Guid.NewGuid().ToString("N");
-        public static string deviceModel => "stand-in";
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     /// <summary>A load that completes when polled (scene loads, asset unloads).</summary>
@@ -335,7 +247,6 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
         public float progress => isDone ? 1f : 0.9f;
         public bool isDone { get { if (!ready || !allowSceneActivation) return false; TryActivate(); return true; } }
-        public int priority { get; set; }
         internal Action onActivate;
         internal bool activated;
         internal void TryActivate() { if (ready && allowSceneActivation && !activated) { activated = true; onActivate?.Invoke(); } }
