@@ -104,7 +104,7 @@ public class EndlessTests : IDisposable
         Assert.Equal(1, Db.NumOfTodayVideoWatch);
         Assert.Equal(GameMgr.SceneEnum.EyesightModeScene, Game.curSceneState);
         Assert.Equal(3, scene.PlayerScore);
-        Assert.False(scene.ResultPage.MainObj.activeInHierarchy && scene.ResultPage.ScoreText.text != "");
+        Assert.False(scene.ResultPage.MainObj.activeInHierarchy);
 
         Return(core);
         Miss(core);
@@ -243,7 +243,6 @@ public class EndlessTests : IDisposable
         Assert.True(Shown(scene));
         Return(scene.BTCore);
         Return(scene.BTCore);
-        Run("call Table_Settings.OnSettingBtnDown", "call Table_Settings.OnSettingBtnDown");
         Miss(scene.BTCore);
         Run("wait 2");
         Assert.True(scene.ResultPage.MainObj.activeInHierarchy);
@@ -286,10 +285,10 @@ public class EndlessTests : IDisposable
             Miss(scene.BTCore);
             Run("wait 1", "call EndlessResurrectionPopup.OnCancleBtnDown", "wait 4");
             Assert.Equal(score + "", scene.ResultPage.ScoreText.text);
+            Assert.Equal((float)score, Db.InvertData.BestScore);
+            Assert.Equal(score == 12 ? "kept" : "A", Db.InvertData.ScoreClass);
             Run("key escape", "wait 1");
         }
-        Assert.Equal(13f, Db.InvertData.BestScore);
-        Assert.Equal("A", Db.InvertData.ScoreClass);
         Assert.Equal("ff9376FF", Db.InvertData.BadgeColor);
         Start();
         Assert.Equal(13f, Db.InvertData.BestScore);
