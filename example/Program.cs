@@ -41,6 +41,8 @@ public static class Host
                 Console.WriteLine("error: " + e.Message);
             }
         }
+        // A phone sends the app to the background before closing it: the game saves on that pause.
+        EngineHost.SetPause(true);
     }
 
     /// <summary>
@@ -84,6 +86,14 @@ public static class Host
         GameObject listGroup = new GameObject("EndlessModeListGroup");
         listGroup.SetActive(false);
         EndlessController endless = listGroup.AddComponent<EndlessController>();
+        // The list's parts sit in its panel, which its back button hides; the intro texts in its intro group.
+        foreach (Transform child in listGroup.transform)
+        {
+            if (child != endless.MainObj.transform)
+            {
+                child.SetParent(child.GetComponent<Text>() != null && child.name.Contains("ModeIntro") ? endless.ModeIntroGroup.transform : endless.MainObj.transform, false);
+            }
+        }
         Entry<EyesightModeListComponent>(endless);
         Entry<InvertModeListComponent>(endless);
         Entry<TestModeListComponent>(endless);
