@@ -263,7 +263,9 @@ public class Core : MonoBehaviour
             manBSwingLeft -= deltaTime;
             ShowSwing(ManBImage, NormalSwingSequence, manBSwingLeft, manBSwingTime);
         }
-        if (!isRunning)
+        // The rally holds while the settings button has the match paused.
+        GameMgr gameMgr = Singleton<GameMgr>.Instance;
+        if (!isRunning || (gameMgr != null && gameMgr.Settings.IsSettingShow))
         {
             return;
         }

@@ -159,6 +159,7 @@ public class EndlessTests : IDisposable
         float paused = scene.ConcentrateTime;
         Run("wait 2");
         Assert.Equal(paused, scene.ConcentrateTime, 2);
+        Assert.Equal(Core.SequenceStates.To, core.SequenceState);
         Run("call PausePageBase.OnResumeBtnClick", "wait 1");
         Assert.False(scene.PausePage.MainObj.activeInHierarchy);
         Assert.False(Live<Table_Settings>().IsSettingShow);
