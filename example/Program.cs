@@ -216,7 +216,7 @@ public static class Host
         StringBuilder sb = new StringBuilder();
         GameMgr gameMgr = Singleton<GameMgr>.Instance;
         sb.Append("state: ").Append(gameMgr.curSceneState).Append(", mode: ").Append(gameMgr.curGameMode).Append('\n');
-        foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => t.enabled))
+        foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.color.a > 0))
         {
             sb.Append(text.name).Append(": ").Append(text.text).Append('\n');
         }
