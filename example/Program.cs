@@ -82,6 +82,13 @@ public static class Host
         rateUs.IOSReviewImage2.AddComponent<Image>();
         rateUs.ActionPanelText.AddComponent<Text>();
         new GameObject("GoAppStoreText").AddComponent<Text>().transform.SetParent(rateUs.ActionGoAppStoreBtn.transform, false);
+        // The share offer's text sits in its group; the rate-us tutorial's parts in its canvas, hidden until shown.
+        rival.ShareGIF.BeggingText.transform.SetParent(rival.ShareGIF.ShareGIFGroup.transform, false);
+        foreach (Transform part in rateUs.transform.Cast<Transform>().Where(t => t.gameObject != rateUs.Canvas).ToArray())
+        {
+            part.SetParent(rateUs.Canvas.transform, false);
+        }
+        rateUs.Canvas.SetActive(false);
 
         GameObject listGroup = new GameObject("EndlessModeListGroup");
         listGroup.SetActive(false);
