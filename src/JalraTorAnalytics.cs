@@ -7,7 +7,7 @@ public class JalraTorAnalytics : BasePlugin, IOGGameAnalytics
 {
 	public override void Init()
 	{
-		// This is the only gate so far, and every event method is empty, so calls have no effect.
+		// The event methods are empty, so these calls have no effect; PostDataToServerIfOk has the same gate.
 		if (!OGKey.EnableAllTech || !OGKey.EnableJalraTorAnalytics)
 		{
 			return;

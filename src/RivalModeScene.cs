@@ -35,7 +35,6 @@ public class RivalModeScene : BaseScene
     public float PlayerSideFrameInterval = 0.023f;
 
     bool isLose = false;
-    bool isHitSweetSpot = false;
     bool isGamePause = false;
     // One revive per attempt: set by a revive, cleared by Retry and by the next rival.
     bool isRevived = false;
@@ -288,13 +287,11 @@ public class RivalModeScene : BaseScene
         if (BTCore.curSpriteIndex_Getter < BTCore.hitBackStartFrame + 6)
         {
             BTCore.SetToBallFrameInterval(RivalModeModel.middleFrameInterval * 0.4f);
-            isHitSweetSpot = true;
             Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.ManAUseForce);
         }
         else
         {
             BTCore.SetToBallFrameInterval(RivalModeModel.middleFrameInterval * 0.7f);
-            isHitSweetSpot = false;
         }
     }
     public void Core_Lose()

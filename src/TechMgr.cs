@@ -6,7 +6,7 @@ using UnityEngine;
 /// The framework's hub and start. The scene's "TechMgr" object holds this component: it adds the
 /// plugins to its own object (Awake), runs their Init in an order where each finds what it reads
 /// (Start: datastore, stats, remote config, geo-IP, cross-sell, ads, analytics), raises
-/// OnPluginsReady and then starts the game (GameMgr.Init). App pause/resume goes to every plugin,
+/// and then starts the game (GameMgr.Init). App pause/resume goes to every plugin,
 /// and the plugins' debug panel entries are added when the panel is authorized.
 /// </summary>
 public class TechMgr : MonoBehaviour
@@ -21,9 +21,6 @@ public class TechMgr : MonoBehaviour
     public static OGBackdoor Backdoor { get; private set; }
     public static OGNativeHelper NativeHelper { get; private set; }
     public static OGRateUs RateUs { get; private set; }
-
-    /// <summary>Raised once every plugin has run Init, right before the game is started.</summary>
-    public static event Action OnPluginsReady;
 
     private List<BasePlugin> plugins = new List<BasePlugin>();
 
@@ -56,10 +53,6 @@ public class TechMgr : MonoBehaviour
         }
         Backdoor.onBackdoorAuthorizedDelegate += RegisterBackdoors;
 
-        if (OnPluginsReady != null)
-        {
-            OnPluginsReady();
-        }
         // Start the game.
         if (Singleton<GameMgr>.Instance != null)
         {

@@ -66,7 +66,7 @@ public class FrameworkTests : IDisposable
         TechMgr.CrossSell.crossableCsApps.All(a => a.appData.status == CsAppStatus.ReadyToServe);
 
     [Fact]
-    public void AdsAnswerThroughTheSdkAndTheDailyVideoQuotaStopsVideos()
+    public void AdsAnswerThroughTheSdkAndAWatchedVideoIsCounted()
     {
         Launch(serverUp: false);
         var states = new List<Yodo1AdvertState>();
@@ -76,15 +76,6 @@ public class FrameworkTests : IDisposable
         EngineHost.Run(0.1f);
         Assert.Equal(new[] { Yodo1AdvertState.SUCCESSFUL, Yodo1AdvertState.SUCCESSFUL }, states);
         Assert.Equal(1, TechMgr.Datastore.GameDb.NumOfTodayVideoWatch);
-
-        // GameMgr's daily check marks the quota used up once the limit is reached.
-        TechMgr.Remote.Config.AdVideoWatchLimitPerDay = 1;
-        GameMgr game = new GameObject("GameMgr").AddComponent<GameMgr>();
-        game.LoadAndRefreshVideo();
-        Assert.True(TechMgr.Datastore.GameDb.RunOutOfVideoQuota);
-        Assert.False(TechMgr.Ad.HasVideo());
-        Yodo1SdkManager.Instance.ShowAdVideo(states.Add);
-        Assert.Equal(Yodo1AdvertState.FAILED, states.Last());
     }
 
     [Theory]

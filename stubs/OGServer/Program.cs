@@ -3,11 +3,11 @@
 // (AnalyticsAutoDB). Written from the game's calls; it listens on 127.0.0.1 only and answers from
 // the plain files of its data folder (stubs/OGServer/data, copied to OGServerData/).
 // Routes, relative to http://127.0.0.1:<port>:
-//   POST /api/config        form key, environment; header api_key -> config XML, or "Error: ..."
-//   GET  /images/<name>     a cross-sell image (a file of data/images, else a blank PNG)
-//   GET  /geoip/country/me  header Authorization -> {"country":{"iso_code","geoname_id","names"}}
-//   POST /api/analytics     header api_key; body (or form field "data") appended to analytics.log
-// Usage: OGServer [--port N] [--data DIR] [--log PATH]; in-process: OGServer.Server.Start(port, dataDir).
+//   POST /api/config        form key, environment -> config XML, or "Error: ..."
+//   GET  /images/<name>     a cross-sell image (a blank PNG)
+//   GET  /geoip/country/me  the caller's country: {"country":{"iso_code","geoname_id","names"}}
+//   POST /api/analytics     the body appended to analytics.log
+// Usage: OGServer [--port N]; in-process: OGServer.Server.Start(port, dataDir, logPath).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,14 +27,11 @@ namespace OGServer
         public static void Main(string[] args)
         {
             int port = 5055;
-            string dataDir = null, logPath = null;
             for (int i = 0; i + 1 < args.Length; i++)
             {
                 if (args[i] == "--port") port = int.Parse(args[++i]);
-                else if (args[i] == "--data") dataDir = args[++i];
-                else if (args[i] == "--log") logPath = args[++i];
             }
-            using Server server = Server.Start(port, dataDir, logPath);
+            using Server server = Server.Start(port, null, null);
             Console.WriteLine("[OGServer] listening on " + server.BaseUrl + " data=" + server.DataDir);
             Thread.Sleep(Timeout.Infinite);
         }
@@ -154,9 +151,6 @@ namespace OGServer
             return form;
         }
 
-        private static bool IsForm(HttpListenerRequest req) =>
-            req.ContentType != null && req.ContentType.StartsWith("application/x-www-form-urlencoded");
-
         /// <summary>Rows of a tab-separated data file, skipping blank lines and '#' comments.</summary>
         private IEnumerable<string[]> Table(string file) =>
             File.ReadAllLines(Path.Combine(DataDir, file))
@@ -165,8 +159,6 @@ namespace OGServer
 
         private (int, string, byte[]) Config(HttpListenerRequest req)
         {
-            if (string.IsNullOrEmpty(req.Headers["api_key"]))
-                return (401, "text/plain", Text("Error: missing api_key"));
             Dictionary<string, string> form = Form(ReadBody(req));
             form.TryGetValue("key", out string key);
             form.TryGetValue("environment", out string environment);
@@ -179,11 +171,7 @@ namespace OGServer
 
         private (int, byte[]) Analytics(HttpListenerRequest req)
         {
-            if (string.IsNullOrEmpty(req.Headers["api_key"]))
-                return (401, Text("Error: missing api_key"));
             string data = ReadBody(req);
-            if (IsForm(req) && Form(data).TryGetValue("data", out string field))
-                data = field;
             if (data.Length == 0)
                 return (400, Text("Error: empty body"));
             lock (logLock)
@@ -198,9 +186,6 @@ namespace OGServer
 
         private (int, string, byte[]) Geoip(HttpListenerRequest req)
         {
-            string auth = req.Headers["Authorization"];
-            if (auth == null || !auth.StartsWith("Basic "))
-                return (401, "application/json", Text("{\"error\":\"unauthorized\"}"));
             string ip = req.RemoteEndPoint.Address.ToString();
             List<string[]> rows = Table("geoip.tsv").Where(r => r.Length >= 3 + NameKeys.Length).ToList();
             string[] row = rows.FirstOrDefault(r => r[0] == ip) ?? rows.FirstOrDefault(r => r[0] == "*");
@@ -214,11 +199,6 @@ namespace OGServer
 
         private (int, string, byte[]) Image(string name)
         {
-            if (name.Length == 0 || name != Path.GetFileName(name))
-                return (404, "text/plain", Text("Error: not found"));
-            string file = Path.Combine(DataDir, "images", name);
-            if (File.Exists(file))
-                return (200, name.EndsWith(".png") ? "image/png" : "application/octet-stream", File.ReadAllBytes(file));
             if (name.EndsWith(".png"))
                 return (200, "image/png", BlankPng());
             return (404, "text/plain", Text("Error: not found"));

@@ -44,9 +44,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) { }
 
         /// <summary>A copy of the object with its whole hierarchy; links inside the copy point into the copy.</summary>
-        public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)EngineHost.Clone(original, parent, instantiateInWorldSpace);
         public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false);
 
         // Queries over live objects that are active in the hierarchy.
@@ -102,7 +100,6 @@ namespace UnityEngine
         public Component AddComponent(Type type) => EngineHost.AddComponent(this, type);
 
         public T GetComponent<T>() { foreach (var c in components) if (c is T t && !c.destroyed) return t; return default; }
-        public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         /// <summary>Searches this object and its descendants; inactive ones only when asked.</summary>
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -130,11 +127,8 @@ namespace UnityEngine
         public override string name { get => gameObject?.name; set { if (!(gameObject is null)) gameObject.name = value; } }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
@@ -183,11 +177,6 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) EngineHost.StopCoroutine(c);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.ToArray()) if (c.stack.Contains(routine)) EngineHost.StopCoroutine(c);
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.StopCoroutine(routine); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) EngineHost.StopCoroutine(c); }
     }
 
@@ -238,7 +227,6 @@ namespace UnityEngine
         static float W(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -268,9 +256,6 @@ namespace UnityEngine
         }
         public void SetAsLastSibling() { if (parentT is null) return; parentT.children.RemoveAll(x => ReferenceEquals(x, this)); parentT.children.Add(this); }
         public void SetAsFirstSibling() { if (parentT is null) return; parentT.children.RemoveAll(x => ReferenceEquals(x, this)); parentT.children.Insert(0, this); }
-
-        /// <summary>A direct child by name (inactive ones too), or null.</summary>
-        public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n && !c.destroyed);
     }
 
     public class RectTransform : Transform

@@ -19,9 +19,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        /// <summary>Scales time and deltaTime (and so WaitForSeconds); 0 stops them.</summary>
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         internal const float fixedDeltaTime = 0.02f;
         internal static void BeginFrame(float dt)
@@ -29,10 +26,10 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
         }
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; }
     }
 
     public static class Screen
@@ -56,7 +53,6 @@ namespace UnityEngine
         }
         internal static void Reset() { next.Clear(); down.Clear(); up.Clear(); }
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKey(KeyCode k) => down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => up.Contains(k);
     }
 
@@ -245,7 +241,6 @@ namespace UnityEngine
         internal AsyncOperation(bool ready) { this.ready = ready; }
         /// <summary>When false, the operation holds at progress 0.9 and never reports done.</summary>
         public bool allowSceneActivation { get; set; } = true;
-        public float progress => isDone ? 1f : 0.9f;
         public bool isDone { get { if (!ready || !allowSceneActivation) return false; TryActivate(); return true; } }
         internal Action onActivate;
         internal bool activated;
