@@ -2,10 +2,11 @@
 // the engine stand-in's simulated clock, and takes typed commands from standard input, one a line:
 //   call Type.Method [arg]   the event the editor wiring would deliver, to the active Type (or subclass)
 //   click NAME               press the UI Button named NAME (or the IMGUI button labelled NAME)
-//   key escape               the back key, for one frame
+//   key escape               the back key: down for one frame, released on the next
 //   pause / resume           the app loses / gets back focus
 //   wait SECONDS             run frames of simulated time
 //   screen                   the current screen state and every visible Text, by object name
+//   scene Yodo1Ads           open the SDK's test scene in place of the open one
 //   quit
 using System;
 using System.Globalization;
@@ -13,6 +14,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -24,10 +26,20 @@ public static class Host
         "RuleAlertGroup", "SkipAlert1Group", "SkipAlert2Group", "TutorialGroup", "ShareGIFGroup", "BridgeGroup", "HomeBtnGroup",
     };
 
+    // The time between two of the splash clip's events.
+    private const float SplashEventGap = 0.3f;
+
+    // The scenes of the build, in build-index order, and the SDK's test scene.
+    static Host()
+    {
+        SceneManager.Scenes.Add("Splash", () => BuildSplash());
+        SceneManager.Scenes.Add("Game", BuildScene);
+        SceneManager.Scenes.Add("Yodo1Ads", BuildYodo1Ads);
+    }
+
     public static void Main()
     {
-        BuildScene();
-        Console.WriteLine(Boot() ? "started" : "the home screen did not come up");
+        Console.WriteLine(Start() ? "started" : "the home screen did not come up");
         Console.Write(Execute("screen"));
         string line;
         while (!Application.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -43,6 +55,64 @@ public static class Host
         }
         // A phone sends the app to the background before closing it: the game saves on that pause.
         EngineHost.SetPause(true);
+    }
+
+    /// <summary>
+    /// The start: the splash scene (build index 0), whose clip loads the game scene; then frames
+    /// until the home screen is up.
+    /// </summary>
+    public static bool Start()
+    {
+        OGSplashAnimationEvents splash = BuildSplash();
+        PlaySplash(splash);
+        return Boot();
+    }
+
+    /// <summary>
+    /// The splash scene: its "OGSplash" object holds the one with the clip's events, its sound and its
+    /// animator.
+    /// </summary>
+    private static OGSplashAnimationEvents BuildSplash()
+    {
+        GameObject root = new GameObject("OGSplash");
+        GameObject go = new GameObject("SplashAnimation");
+        go.SetActive(false);
+        go.transform.SetParent(root.transform, false);
+        OGSplashAnimationEvents splash = go.AddComponent<OGSplashAnimationEvents>();
+        Object.DestroyImmediate(splash.OGSplash);
+        splash.OGSplash = root;
+        go.SetActive(true);
+        return splash;
+    }
+
+    /// <summary>
+    /// The Animator's part: once "animation" is 1 the splash clip plays, on the simulated clock at the
+    /// animator's speed, and delivers its events in order until the splash is gone.
+    /// </summary>
+    private static void PlaySplash(OGSplashAnimationEvents splash)
+    {
+        (string name, Action call)[] clip =
+        {
+            ("PlayClickSFX", splash.PlayClickSFX), ("StopClickSFX", splash.StopClickSFX),
+            ("PlayExplosionSFX", splash.PlayExplosionSFX), ("StopExplosionSFX", splash.StopExplosionSFX),
+            ("LoadScene", () => splash.LoadScene(1)), ("ActivateScene", splash.ActivateScene), ("SetDisable", splash.SetDisable),
+        };
+        float played = 0;
+        int next = 0;
+        for (int frame = 0; next < clip.Length && frame < 60 * 30; frame++)
+        {
+            EngineHost.Frame();
+            if (splash.animator.GetInteger("animation") == 1)
+            {
+                played += Time.deltaTime * splash.animator.speed;
+            }
+            if (played >= SplashEventGap * (next + 1))
+            {
+                clip[next].call();
+                AudioSource audio = splash.audioSource;
+                Console.WriteLine("[Animator] " + clip[next++].name + (audio.isPlaying ? " (sound: " + audio.clip.name + ")" : ""));
+            }
+        }
     }
 
     /// <summary>
@@ -130,6 +200,20 @@ public static class Host
         EngineHost.AddResource("OGCrossSellAdPrefab", crossSell);
         new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 
+        // The canvas holds the game's screens; the channel's 4399 parts are on the home screen, and the
+        // localization goes over the canvas.
+        GameObject canvas = new GameObject("Canvas");
+        gameMgr.transform.SetParent(canvas.transform, false);
+        foreach (BaseScene scene in Object.FindObjectsOfType<BaseScene>())
+        {
+            scene.transform.SetParent(canvas.transform, false);
+        }
+        listGroup.transform.SetParent(canvas.transform, false);
+        GameObject channel = new GameObject("Yodo1ChannelSetting");
+        channel.transform.SetParent(home.m_view.transform, false);
+        channel.AddComponent<Yodo1ChannelSetting>();
+        Add<Yodo1Localization>("Yodo1Localization").localizeGameObject = canvas;
+
         Add<TechMgr>("TechMgr");
     }
 
@@ -140,12 +224,25 @@ public static class Host
     public static bool Boot()
     {
         DateTime until = DateTime.UtcNow.AddSeconds(20);
-        while (!Object.FindObjectOfType<HomeScene>().m_view.activeSelf && DateTime.UtcNow < until)
+        while (!HomeShown() && DateTime.UtcNow < until)
         {
             EngineHost.Frame();
             System.Threading.Thread.Sleep(1);
         }
-        return Object.FindObjectOfType<HomeScene>().m_view.activeSelf;
+        return HomeShown();
+    }
+
+    private static bool HomeShown()
+    {
+        HomeScene home = Object.FindObjectOfType<HomeScene>();
+        return home != null && home.m_view.activeSelf;
+    }
+
+    /// <summary>The SDK's test scene: its ad buttons and its channel test panel with three labels.</summary>
+    private static void BuildYodo1Ads()
+    {
+        Add<Yodo1Ads>("Yodo1Ads");
+        Add<Yodo1Debug>("Yodo1Debug");
     }
 
     public static string Execute(string line)
@@ -167,6 +264,7 @@ public static class Host
                 }
                 EngineHost.PressKey(KeyCode.Escape);
                 EngineHost.Frame();
+                EngineHost.Frame();
                 return "";
             case "pause":
             case "resume":
@@ -178,6 +276,10 @@ public static class Host
                 return "";
             case "screen":
                 return Screen();
+            case "scene":
+                SceneManager.LoadScene(arg);
+                EngineHost.Frame();
+                return "";
             default:
                 return "unknown command: " + parts[0] + "\n";
         }
@@ -222,7 +324,10 @@ public static class Host
     {
         StringBuilder sb = new StringBuilder();
         GameMgr gameMgr = Singleton<GameMgr>.Instance;
-        sb.Append("state: ").Append(gameMgr.curSceneState).Append(", mode: ").Append(gameMgr.curGameMode).Append('\n');
+        if (gameMgr != null)
+        {
+            sb.Append("state: ").Append(gameMgr.curSceneState).Append(", mode: ").Append(gameMgr.curGameMode).Append('\n');
+        }
         foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.color.a > 0))
         {
             sb.Append(text.name).Append(": ").Append(text.text).Append('\n');

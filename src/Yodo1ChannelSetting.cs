@@ -9,6 +9,7 @@ public class Yodo1ChannelSetting : MonoBehaviour {
     public GameObject channel_4399_icon;
 
     void Awake() {
+        SetUIActive(Yodo1Channelnterface.IS_4399);
     }
 
     /// <summary>

@@ -6,8 +6,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The files that need only the engine stand-in: score pad, dictionary, splash, ad test screen and
-// the channel extras.
+// The files that need only the engine stand-in: score pad, dictionary, the SDK's test scene and the
+// channel extras.
 public class LeafTests
 {
     public LeafTests() { EngineHost.Reset(); }
@@ -31,58 +31,46 @@ public class LeafTests
     [Fact]
     public void SerializationDictionarySurvivesARoundTripAndKeepsTheFirstOfTwoEqualKeys()
     {
-        var dic = new SerializationDictionary<string, int> { Target = new Dictionary<string, int> { { "a", 1 } } };
-        dic.Target["b"] = 2;
-        dic.OnBeforeSerialize();
-        var copy = JsonUtility.FromJson<SerializationDictionary<string, int>>(JsonUtility.ToJson(dic));
-        copy.OnAfterDeserialize();
-        Assert.Equal(2, copy.Target["b"]);
+        var holder = new DictionaryHolder();
+        holder.dic.Target = new Dictionary<string, int> { { "eyesight", 7 } };
+        holder.dic.Target["invert"] = 39;
+        var copy = JsonUtility.FromJson<DictionaryHolder>(JsonUtility.ToJson(holder)).dic;
+        Assert.Equal(39, copy.Target["invert"]);
 
-        copy.keys.Add("a");
+        copy.keys.Add("eyesight");
         copy.values.Add(9);
         copy.OnAfterDeserialize();
-        Assert.Equal(1, copy.Target["a"]);
+        Assert.Equal(7, copy.Target["eyesight"]);
     }
 
-    [Fact]
-    public void SplashLoadsTheNextSceneOnlyWhenActivated()
-    {
-        var splash = Add<OGSplashAnimationEvents>("Splash");
-        EngineHost.Run(1.1f);
-        Assert.Equal(1, splash.animator.GetInteger("animation"));
-        splash.LoadScene(1);
-        EngineHost.Run(0.2f);
-        Assert.Empty(SceneManager.Loaded);
-        splash.ActivateScene();
-        EngineHost.Run(0.2f);
-        Assert.Single(SceneManager.Loaded);
-        Assert.Equal(1, splash.animator.speed);
-    }
+    [Serializable] public class DictionaryHolder { public SerializationDictionary<string, int> dic = new SerializationDictionary<string, int>(); }
 
     [Fact]
-    public void AdTestScreenShowsAnInterstitialThroughTheSdk()
+    public void AdTestSceneShowsAnInterstitialThroughTheSdkAndItsBackAsksForTheDemoScene()
     {
         var log = new StringWriter();
         var stdout = Console.Out;
         Console.SetOut(log);
         try
         {
-            Add<Yodo1Ads>("Yodo1Ads");
-            EngineHost.Frame();
-            Assert.True(EngineHost.Click("播放插屏广告"));
-            EngineHost.Run(0.1f);
+            Host.Execute("scene Yodo1Ads");
+            Assert.Equal("", Host.Execute("click 播放插屏广告"));
+            Host.Execute("key escape");
         }
         finally { Console.SetOut(stdout); }
         Assert.Contains("Close Interstital Ads.", log.ToString());
+        Assert.Equal(new[] { "Yodo1Ads", "Yodo1Demo" }, SceneManager.Loaded);
     }
 
     [Fact]
     public void ChannelExtrasFollowThePublishChannel()
     {
+        Assert.False(Add<Yodo1ChannelSetting>("Normal").channel_4399_game_center.activeSelf);
         Environment.SetEnvironmentVariable("YODO1_CHANNEL", "4399dd");
         try
         {
             Assert.True(Yodo1Channelnterface.IS_4399 && Yodo1Channelnterface.IS_4399_DD);
+            Assert.True(Add<Yodo1ChannelSetting>("Channel").channel_4399_game_center.activeSelf);
             var debug = Add<Yodo1Debug>("Yodo1Debug");
             debug.hasMoreGame();
             Assert.Equal("有礼包", debug.hasMoreGameTxt.text);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The game as the host starts it: the scene of example/Program.cs, driven by its typed commands.
@@ -54,6 +55,18 @@ public class StartTests : IDisposable
         Assert.False(TechMgr.Datastore.GameDb.isVirginDb);
         Assert.Equal(0f, TechMgr.Datastore.GameDb.BiasPercentagePivot);
         Assert.True(Shown<HomeScene>());
+    }
+
+    [Fact]
+    public void TheStartPlaysTheSplashWhoseClipLoadsTheGameSceneInItsPlace()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        EngineHost.Reset();
+        Assert.True(Host.Start());
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.Equal(new[] { "Game" }, SceneManager.Loaded);
+        Assert.Null(GameObject.Find("OGSplash"));
+        Assert.StartsWith("state: HomeScene, mode: RivalMode", Host.Execute("screen"));
     }
 
     [Fact]

@@ -101,6 +101,12 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
+        /// <summary>A single-mode scene load: destroys the open scene's root objects, except those marked with DontDestroyOnLoad.</summary>
+        internal static void UnloadScene()
+        {
+            foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentT is null && !go.dontDestroyOnLoad) DestroyNow(go);
+        }
+
         /// <summary>Input.GetKeyDown(key)/GetKey(key) are true during the next frame (GetKeyUp the frame after).</summary>
         public static void PressKey(KeyCode key) => Input.Press(key);
 

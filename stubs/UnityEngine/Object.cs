@@ -41,7 +41,8 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (IsAlive(obj)) EngineHost.QueueDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (IsAlive(obj)) EngineHost.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
+        /// <summary>Keeps the object through scene loads (for a root object, as in Unity).</summary>
+        public static void DontDestroyOnLoad(Object target) { var go = target as GameObject ?? (target as Component)?.gameObject; if (!(go is null)) go.dontDestroyOnLoad = true; }
 
         /// <summary>A copy of the object with its whole hierarchy; links inside the copy point into the copy.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, false);
@@ -57,7 +58,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool isAsset;
+        internal bool isAsset, dontDestroyOnLoad;
         internal bool selfActive = true;
 
         public GameObject() : this("New Game Object") { }

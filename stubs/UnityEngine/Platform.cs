@@ -63,7 +63,9 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
+        static int frameRate = -1;
+        /// <summary>Logged when set.</summary>
+        public static int targetFrameRate { get => frameRate; set { frameRate = value; Debug.Log("[Application] targetFrameRate " + value); } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         /// <summary>The setting PERSISTENT_DATA_PATH, else ./savedata (created when read).</summary>
         public static string persistentDataPath
@@ -82,7 +84,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("[Application] OpenURL " + url); }
         public static bool QuitRequested { get; private set; }
         public static void Quit() { QuitRequested = true; Debug.Log("[Application] Quit"); }
-        internal static void Reset() { QuitRequested = false; OpenedUrls.Clear(); platform = RuntimePlatform.LinuxPlayer; isEditor = false; targetFrameRate = -1; systemLanguage = SystemLanguage.English; }
+        internal static void Reset() { QuitRequested = false; OpenedUrls.Clear(); platform = RuntimePlatform.LinuxPlayer; isEditor = false; frameRate = -1; systemLanguage = SystemLanguage.English; }
     }
 
     /// <summary>Kept in memory and in the file "PlayerPrefs.json" under persistentDataPath, written by
@@ -146,6 +148,14 @@ namespace UnityEngine
                 if (p.PropertyType == typeof(string)) p.ValueProvider = new EmptyForNull(p.ValueProvider);
                 return p;
             }
+            protected override Newtonsoft.Json.Serialization.JsonObjectContract CreateObjectContract(Type t)
+            {
+                var c = base.CreateObjectContract(t);
+                if (!typeof(ISerializationCallbackReceiver).IsAssignableFrom(t)) return c;
+                c.OnSerializingCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
+                c.OnDeserializedCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
+                return c;
+            }
         }
         /// <summary>Unity writes a null string field as "".</summary>
         class EmptyForNull : Newtonsoft.Json.Serialization.IValueProvider
@@ -187,17 +197,13 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";
-            (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             return JsonConvert.SerializeObject(obj, Settings(prettyPrint));
         }
         public static T FromJson<T>(string json)
         {
             if (string.IsNullOrEmpty(json)) return default;
-            T o;
-            try { o = JsonConvert.DeserializeObject<T>(json, Settings(false)); }
+            try { return JsonConvert.DeserializeObject<T>(json, Settings(false)); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
-            (o as ISerializationCallbackReceiver)?.OnAfterDeserialize();
-            return o;
         }
         /// <summary>Overwrites the fields present in the JSON; list and array fields are replaced.</summary>
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -206,7 +212,6 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return;
             try { JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false)); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
-            (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
     }
 

@@ -1,5 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.SceneManagement). There is one scene here: a load only
-// records (and logs) the name of the scene asked for. Written from the game's calls, not from Unity's source.
+// Stand-in for the Unity engine (UnityEngine.SceneManagement). The host registers the scenes it can
+// build (Scenes, in build-index order). A load in single mode destroys the open scene's root objects,
+// except those marked with DontDestroyOnLoad, then builds the new scene; a load of a scene that is not
+// registered only records (and logs) its name. Written from the game's calls, not from Unity's source.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
@@ -8,6 +11,8 @@ namespace UnityEngine.SceneManagement
     {
         /// <summary>Every scene load that completed, in order (for the host and tests).</summary>
         public static readonly List<string> Loaded = new List<string>();
+        /// <summary>Stub-only: the builders of the scenes the host holds, by name, in build-index order.</summary>
+        public static readonly OrderedDictionary<string, Action> Scenes = new OrderedDictionary<string, Action>();
 
         public static void LoadScene(string sceneName) => Complete(sceneName);
 
@@ -15,13 +20,19 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             Debug.Log("[SceneManager] LoadSceneAsync " + sceneBuildIndex);
-            return new AsyncOperation(true) { onActivate = () => Complete("Scene" + sceneBuildIndex) };
+            string name = sceneBuildIndex < Scenes.Count ? Scenes.GetAt(sceneBuildIndex).Key : "Scene" + sceneBuildIndex;
+            return new AsyncOperation(true) { onActivate = () => Complete(name) };
         }
 
         static void Complete(string name)
         {
             Loaded.Add(name);
             Debug.Log("[SceneManager] LoadScene " + name);
+            if (Scenes.TryGetValue(name, out Action build))
+            {
+                EngineHost.UnloadScene();
+                build();
+            }
         }
 
         internal static void Reset() => Loaded.Clear();
