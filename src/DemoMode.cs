@@ -239,6 +239,19 @@ public class DemoMode : BaseScene {
 
     public void ResultPageBase_OnRetryBtnCLick()
     {
+        Reset_Retry();
+        ResultPage.CloseAndReset();
+        BTCore.StopRun();
+        LeanTween.delayedCall(1f, () => {
+            Singleton<GameMgr>.Instance.Settings.SettingBtnShow(0.2f);
+            LeanTween.delayedCall(0.2f, () => {
+                Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.TemplateModeScene);
+            });
+            BTCore.StartRun(true);
+            LeanTween.delayedCall(2.35f, () => {
+                TouchBlockEnable(false);
+            });
+        });
     }
 
 #endregion

@@ -249,6 +249,11 @@ public class EndlessTests : IDisposable
         Assert.True(scene.ResultPage.MainObj.activeInHierarchy);
         Assert.Equal("BITCH", scene.ResultPage.ScoreClassText.text);
         Assert.True(Game.canBack);
+        Run("call ResultPageBase.OnRetryBtnClick", "wait 1");
+        Assert.False(scene.ResultPage.MainObj.activeInHierarchy);
+        Return(scene.BTCore);
+        Miss(scene.BTCore);
+        Run("wait 2");
         Run("call ResultPageBase.OnHomeBtnClick");
         Assert.True(Shown(Live<HomeScene>()));
         Assert.False(Shown(scene));
