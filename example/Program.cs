@@ -178,6 +178,22 @@ public static class Host
         Object.DestroyImmediate(gameMgr.EndlessModeListGroup);
         gameMgr.EndlessModeListGroup = listGroup;
 
+        // The result and pause pages' parts sit in the panel that shows and hides them.
+        foreach (BaseScene scene in Object.FindObjectsOfType<BaseScene>())
+        {
+            foreach (ResultPageBase page in scene.GetComponentsInChildren<ResultPageBase>(true))
+            {
+                Into(page.MainObj, page.transform);
+            }
+            foreach (PausePageBase page in scene.GetComponentsInChildren<PausePageBase>(true))
+            {
+                Into(page.MainObj, page.transform);
+            }
+        }
+        // The home screen's locked mode buttons take no touch until OnViewEnable unlocks them.
+        home.EndlessModeBtnImage.raycastTarget = false;
+        home.RentelorTournamentBtnImage.raycastTarget = false;
+
         // A ladder's first portrait sits in its scroll content with its defeated mark as child 0.
         foreach (TestBridge bridge in Object.FindObjectsOfType<BaseScene>().SelectMany(s => s.GetComponentsInChildren<TestBridge>(true)))
         {
@@ -195,6 +211,7 @@ public static class Host
         GameObject crossSell = EngineHost.NewPrefab("OGCrossSellAdPrefab");
         OGCrossSellPrefabScript popup = crossSell.AddComponent<OGCrossSellPrefabScript>();
         popup.adImage.AddComponent<Image>();
+        Into(popup.view, crossSell.transform, popup.canvas.gameObject);
         popup.openBtn.onClick.AddListener(popup.OpenButtonClicked);
         popup.closeBtn.onClick.AddListener(popup.CloseButtonClicked);
         EngineHost.AddResource("OGCrossSellAdPrefab", crossSell);
@@ -232,10 +249,11 @@ public static class Host
         return HomeShown();
     }
 
+    // The home screen is up once it is the only screen shown.
     private static bool HomeShown()
     {
-        HomeScene home = Object.FindObjectOfType<HomeScene>();
-        return home != null && home.m_view.activeSelf;
+        BaseScene[] shown = Object.FindObjectsOfType<BaseScene>().Where(s => s.m_view.activeSelf).ToArray();
+        return shown.Length == 1 && shown[0] is HomeScene;
     }
 
     /// <summary>The SDK's test scene: its ad buttons and its channel test panel with three labels.</summary>
@@ -345,7 +363,8 @@ public static class Host
         return component;
     }
 
-    // A screen: its UI goes under its view, which starts hidden; the screen component stays findable.
+    // A screen: its UI goes under its view, shown as the scene file holds it until Scenes.Init puts it
+    // at rest; the screen component stays findable.
     private static T Scene<T>() where T : BaseScene
     {
         GameObject go = new GameObject(typeof(T).Name);
@@ -358,9 +377,20 @@ public static class Host
                 child.SetParent(scene.m_view.transform, false);
             }
         }
-        scene.m_view.SetActive(false);
         go.SetActive(true);
         return scene;
+    }
+
+    // The parts of `from` (but the panel and those kept) go into the panel.
+    private static void Into(GameObject panel, Transform from, params GameObject[] keep)
+    {
+        foreach (Transform part in from)
+        {
+            if (part != panel.transform && !keep.Contains(part.gameObject))
+            {
+                part.SetParent(panel.transform, false);
+            }
+        }
     }
 
     // An endless-mode entry, inside the list panel that the list's back button hides.

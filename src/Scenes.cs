@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Switches the screens: every screen starts hidden, and one is shown at a time.
+/// Switches the screens: Init hides every screen through its leave hook, and one is shown at a time.
 /// </summary>
 public class Scenes : MonoBehaviour
 {
@@ -9,7 +9,7 @@ public class Scenes : MonoBehaviour
     {
         foreach (BaseScene scene in FindObjectsOfType<BaseScene>())
         {
-            scene.m_view.SetActive(false);
+            scene.SetViewActive(false);
         }
     }
 

@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The framework's hub and start. The scene's "TechMgr" object holds this component: it adds the
 /// plugins to its own object (Awake), runs their Init in an order where each finds what it reads
-/// (Start: datastore, stats, remote config, geo-IP, cross-sell, ads, analytics), raises
-/// and then starts the game (GameMgr.Init). App pause/resume goes to every plugin,
+/// (Start: datastore, stats, remote config, geo-IP, cross-sell, ads, analytics), and then starts
+/// the game (GameMgr.Init). App pause/resume goes to every plugin,
 /// and the plugins' debug panel entries are added when the panel is authorized.
 /// </summary>
 public class TechMgr : MonoBehaviour

@@ -237,6 +237,10 @@ public class StartTests : IDisposable
     public void EndlessModeUnlocksOnTheHomeScreenOnlyFromTheRemoteStageWithTheTutorialPassed()
     {
         Start();
+        HomeScene home = UnityEngine.Object.FindObjectOfType<HomeScene>();
+        Assert.Equal(Vector3.zero, home.EndlessModeBtnShadowImage.transform.localScale);
+        Assert.Equal(Vector3.zero, home.RentelorTournamentBtnShadowImage.transform.localScale);
+        Assert.False(home.EndlessModeBtnImage.raycastTarget || home.RentelorTournamentBtnImage.raycastTarget);
         Assert.False(TechMgr.Datastore.GameDb.isEndlessModeShow);
         TechMgr.Datastore.GameDb.isTutorialPass = true;
         TechMgr.Datastore.GameDb.OutterStageOrder = TechMgr.Remote.Config.EndlessModeShowFromStage - 1;
@@ -248,7 +252,7 @@ public class StartTests : IDisposable
         Run("pause");
 
         Start();
-        HomeScene home = UnityEngine.Object.FindObjectOfType<HomeScene>();
+        home = UnityEngine.Object.FindObjectOfType<HomeScene>();
         Assert.True(TechMgr.Datastore.GameDb.isEndlessModeShow);
         Assert.Equal(new Vector3(-205, -726.8f, 0), home.EndlessModeBtnShadowImage.rectTransform.localPosition);
     }
