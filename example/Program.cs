@@ -154,10 +154,7 @@ public static class Host
         new GameObject("GoAppStoreText").AddComponent<Text>().transform.SetParent(rateUs.ActionGoAppStoreBtn.transform, false);
         // The share offer's text sits in its group; the rate-us tutorial's parts in its canvas, hidden until shown.
         rival.ShareGIF.BeggingText.transform.SetParent(rival.ShareGIF.ShareGIFGroup.transform, false);
-        foreach (Transform part in rateUs.transform.Cast<Transform>().Where(t => t.gameObject != rateUs.Canvas).ToArray())
-        {
-            part.SetParent(rateUs.Canvas.transform, false);
-        }
+        Into(rateUs.Canvas, rateUs.transform);
         rateUs.Canvas.SetActive(false);
 
         GameObject listGroup = new GameObject("EndlessModeListGroup");
@@ -370,13 +367,7 @@ public static class Host
         GameObject go = new GameObject(typeof(T).Name);
         go.SetActive(false);
         T scene = go.AddComponent<T>();
-        foreach (Transform child in scene.transform)
-        {
-            if (child != scene.m_view.transform)
-            {
-                child.SetParent(scene.m_view.transform, false);
-            }
-        }
+        Into(scene.m_view, scene.transform);
         go.SetActive(true);
         return scene;
     }
