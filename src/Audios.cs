@@ -65,7 +65,7 @@ public class Audios : MonoBehaviour
 
 	public void ResumeBgm() {
 		AudioSource bgmSource = AudioSources[0];
-		if (bgmSource != null) {            
+		if (bgmSource != null && m_bgmEnabled) {            
 			bgmSource.Play();            
 		}        
 	}
@@ -130,6 +130,7 @@ public class Audios : MonoBehaviour
 	}
 
 	public void ResumeSfx(AudioClip audio) {
+		if (!m_sfxEnabled) return;
 		AudioSource avaiableSource = GetAudioSourceForClip (audio);
 		if (avaiableSource != null) {
 			avaiableSource.Play ();
@@ -163,7 +164,7 @@ public class Audios : MonoBehaviour
 	public void ResumeAll(AudioClip audio) {
 		for (int i = 0; i < AudioSources.Length; i++) {
 			AudioSource source = AudioSources [i];
-			source.Play ();
+			source.UnPause ();
 		}
 	}
 

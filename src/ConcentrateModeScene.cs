@@ -664,6 +664,7 @@ public class ConcentrateModeScene : BaseScene
         }
         Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.ConcentrateModeScene_Retry);
 
+        Singleton<GameMgr>.Instance.ShowAdInterstitial();
         ScoreClassInterval classInfo = GetScoreClass(ConcentrateTime);
         LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.20f);
 
@@ -800,6 +801,7 @@ public class ConcentrateModeScene : BaseScene
 
         Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.ConcentrateModeScene_Retry);
 
+        Singleton<GameMgr>.Instance.ShowAdInterstitial();
         ScoreClassInterval classInfo = GetScoreClass(ConcentrateTime);
         LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.20f);
 
@@ -897,9 +899,9 @@ public class ConcentrateModeScene : BaseScene
                 }
                 else if (GameDb.OutterStageOrder >= 5 && GameDb.OutterStageOrder < 7)
                 {
-                    MiddleFrameInterval *= BiasFormula(0.88f, 0.74f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-                    PlayerSideFrameInterval *= BiasFormula(0.95f, 0.74f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-                    EnemySideFrameInterval *= BiasFormula(0.95f, 0.74f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
+                    MiddleFrameInterval *= BiasFormula(0.88f, 0.74f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+                    PlayerSideFrameInterval *= BiasFormula(0.95f, 0.74f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+                    EnemySideFrameInterval *= BiasFormula(0.95f, 0.74f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
                 }
                 else if (GameDb.OutterStageOrder == 7)
                 {
@@ -936,9 +938,9 @@ public class ConcentrateModeScene : BaseScene
                 }
                 else if (GameDb.OutterStageOrder >= 5 && GameDb.OutterStageOrder < 7)
                 {
-                    MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-                    PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-                    EnemySideFrameInterval *= BiasFormula(0.95f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
+                    MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+                    PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+                    EnemySideFrameInterval *= BiasFormula(0.95f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
                 }
                 else if (GameDb.OutterStageOrder == 7)
                 {
@@ -975,9 +977,9 @@ public class ConcentrateModeScene : BaseScene
                 }
                 else if (GameDb.OutterStageOrder >= 5 && GameDb.OutterStageOrder < 7)
                 {
-                    MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-                    PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-                    EnemySideFrameInterval *= BiasFormula(0.95f, 0.76f, GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
+                    MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+                    PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+                    EnemySideFrameInterval *= BiasFormula(0.95f, 0.76f, GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
                 }
                 else if (GameDb.OutterStageOrder == 7)
                 {
@@ -1299,13 +1301,8 @@ public class ConcentrateModeScene : BaseScene
         PlayerControl.Pause(pause);
     }
 
-    /// <summary>
-    /// Every call also requests an interstitial, and the lose sequences call this several times per
-    /// loss.
-    /// </summary>
     public ScoreClassInterval GetScoreClass(float score)
     {
-        Singleton<GameMgr>.Instance.ShowAdInterstitial();
         foreach (var item in scoreClassIntervalList)
         {
             // The lower bound is inclusive and the upper bound is exclusive, so 8.0 grades as B.

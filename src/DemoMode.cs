@@ -104,8 +104,7 @@ public class DemoMode : BaseScene {
     public void Core_SetToBall()
     {
         BTCore.SequenceState = Core.SequenceStates.To;
-        // The next B position always comes from the "A1" entry, whatever ManAHitPos is.
-        BTCore.ManBNextPos = BTCore.ManStandingInfoList_Galaxy.Find(x => x.From == "A1").ToRight;
+        BTCore.ManBNextPos = BTCore.ManStandingInfoList_Galaxy.Find(x => x.From == BTCore.ManAHitPos).ToRight;
         BTCore.ChangeTrailImage("To-" + BTCore.ManAHitPos + "-" + BTCore.ManBNextPos + " Image");
         BTCore.ChangeSequence("To-" + BTCore.ManAHitPos + "-" + BTCore.ManBNextPos + " Image");
     }

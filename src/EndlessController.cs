@@ -65,6 +65,7 @@ public class EndlessController : MonoBehaviour {
     // is cancelled and it is hidden.
     if (TechMgr.Datastore.GameDb.isEndlessEndterAnyMode == false)
     {
+      LeanTween.cancel(RecommandImage.gameObject);
       LeanTween.scaleY(RecommandImage.gameObject, 1.05f, 0.7f).setEase(LeanTweenType.easeOutSine).setLoopPingPong(-1);
       RecommandImage.enabled = true;
       RecommandText.enabled = true;

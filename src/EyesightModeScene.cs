@@ -26,7 +26,7 @@ public class EyesightModeScene : BaseScene
 
   public RoundData NextRoundData;
 
-  public int RoundCount = 1;
+  public int RoundCount = 0;
 
   public float MiddleFrameInterval = 0.023f;
 
@@ -748,8 +748,8 @@ public class EyesightModeScene : BaseScene
     // play never resumes.
     isLose = true;
     // Retry counts are indexed by outer stage × 5 + score. For example, stage 2 at score 3 gives
-    // index 13. The array must be long enough for the highest stage and score reached.
-    TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore]++;
+    // index 13. A score above 4 counts in the stage's last slot.
+    TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + Mathf.Min(PlayerScore, 4)]++;
     yield return new WaitForSeconds(0.5f);
     if (isGamePause)
     {
@@ -780,6 +780,7 @@ public class EyesightModeScene : BaseScene
       TechMgr.Datastore.GameDb.EyesightData.BadgeColor = GetScoreClass(PlayerScore).badgeColor;
     }
     Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene_Retry);
+    Singleton<GameMgr>.Instance.ShowAdInterstitial();
     ScoreClassInterval classInfo = GetScoreClass(PlayerScore);
     LeanTween.textColor(((Graphic)ModeText).rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
     TechMgr.Datastore.SaveGameDbToDiskIfOk();
@@ -866,7 +867,7 @@ public class EyesightModeScene : BaseScene
     // Enables ResultPage_OnRetryBtnClick. It is set after the poses appear, so retry cannot start
     // mid-animation.
     isLose = true;
-    TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore]++;
+    TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + Mathf.Min(PlayerScore, 4)]++;
     yield return new WaitForSeconds(0.5f);
     if (isGamePause)
     {
@@ -896,6 +897,7 @@ public class EyesightModeScene : BaseScene
       TechMgr.Datastore.GameDb.EyesightData.BadgeColor = GetScoreClass(PlayerScore).badgeColor;
     }
     Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene_Retry);
+    Singleton<GameMgr>.Instance.ShowAdInterstitial();
     ScoreClassInterval classInfo = GetScoreClass(PlayerScore);
     LeanTween.textColor(((Graphic)ModeText).rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
     // Score and best score are sent as strings. The grade comes from PlayerScore, not from the
@@ -1298,12 +1300,10 @@ public class EyesightModeScene : BaseScene
 
   /// <summary>
   /// Grades use a lower-inclusive, upper-exclusive range. For example, 5 is B and 13 is S. Scores
-  /// below 1 or at 100 and above match no range and fall back to S. Each call also requests an
-  /// interstitial ad, so every GetScoreClass call is an ad request.
+  /// below 1 or at 100 and above match no range and fall back to S.
   /// </summary>
   public ScoreClassInterval GetScoreClass(float score)
   {
-    Singleton<GameMgr>.Instance.ShowAdInterstitial();
     foreach (ScoreClassInterval scoreClassInterval in scoreClassIntervalList)
     {
       if (score >= scoreClassInterval.lowerbound && score < scoreClassInterval.upperbound)

@@ -21,8 +21,8 @@ public class GIFComponent : MonoBehaviour {
 
     public void PlayGIF()
     {
-        // Starting by name lets StopGIF stop it by name; calling PlayGIF twice runs two loops that
-        // both swap sprites.
+        // Starting by name lets StopGIF stop it by name; a loop already running is stopped first.
+        StopCoroutine("PlayGIFCoroutine");
         StartCoroutine("PlayGIFCoroutine");
     }
 

@@ -24,7 +24,7 @@ public class GameDb
     public int NumOfHomeSceneShow;
     public int NumOfTodayVideoWatch;
     public bool RunOutOfVideoQuota = false;
-    /// <summary>Day key Year*365 + Month*30 + Day of the last watched video (Yodo1SdkManager) or of the day the quota ran out (GameMgr.LoadAndRefreshVideo); a later day clears the count.</summary>
+    /// <summary>Day key Year*372 + Month*31 + Day of the last watched video (Yodo1SdkManager) or of the day the quota ran out (GameMgr.LoadAndRefreshVideo); a later day clears the count.</summary>
     public int RunOutOfVideoQuotaDate;
 
     // Rival ladder and tournament

@@ -519,9 +519,9 @@ public class GameMgr : Singleton<GameMgr>
     public void LoadAndRefreshVideo()
     {
 
-        // The date key is Year*365 + Month*30 + Day, an approximate day number; a later day gives
-        // a larger key, which clears the quota.
-        if (TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate < System.DateTime.UtcNow.Year * 365 + System.DateTime.UtcNow.Month * 30 + System.DateTime.UtcNow.Day)
+        // The date key is Year*372 + Month*31 + Day; a later day always gives a larger key, which
+        // clears the quota.
+        if (TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate < System.DateTime.UtcNow.Year * 372 + System.DateTime.UtcNow.Month * 31 + System.DateTime.UtcNow.Day)
         {
             //정말 바꿔야할 때만 바꾼다 Entry 줄이는 전략
             TechMgr.Datastore.GameDb.RunOutOfVideoQuota = false;
@@ -531,11 +531,10 @@ public class GameMgr : Singleton<GameMgr>
         {
             return;
         }
-        // Equality only: a watch count that skips past the limit never sets the quota flag.
-        if (TechMgr.Remote.Config.AdVideoWatchLimitPerDay == TechMgr.Datastore.GameDb.NumOfTodayVideoWatch)
+        if (TechMgr.Datastore.GameDb.NumOfTodayVideoWatch >= TechMgr.Remote.Config.AdVideoWatchLimitPerDay)
         {
             TechMgr.Datastore.GameDb.RunOutOfVideoQuota = true;
-            TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = System.DateTime.UtcNow.Year * 365 + System.DateTime.UtcNow.Month * 30 + System.DateTime.UtcNow.Day;
+            TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = System.DateTime.UtcNow.Year * 372 + System.DateTime.UtcNow.Month * 31 + System.DateTime.UtcNow.Day;
 
         }
     }

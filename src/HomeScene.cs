@@ -43,6 +43,7 @@ public class HomeScene : BaseScene
     public GameObject moreGameButton;
     bool isHomeBallBounceSfxPlayed;
     bool isInit;
+    bool isBallShadowAdjusted;
     bool isTournamentInfoClose;
 
     private void Awake()
@@ -238,7 +239,9 @@ public class HomeScene : BaseScene
         EndlessModeNewImage.color = Color.white;
 
         // Mode buttons go back to zero scale. OnViewEnable scales up only the ones the player's
-        // progress allows.
+        // progress allows, and starts their pulse again.
+        LeanTween.cancel(RentelorTournamentBtnShadowImage.gameObject);
+        LeanTween.cancel(EndlessModeBtnShadowImage.gameObject);
         RentelorTournamentBtnShadowImage.gameObject.transform.localScale = Vector3.zero;
         EndlessModeBtnShadowImage.gameObject.transform.localScale = Vector3.zero;
         EndlessModeBtnShadowImage.color = new Color(1, 1, 1, 1);
@@ -275,12 +278,16 @@ public class HomeScene : BaseScene
         // lost to UI scaling. Example: at UIScaleFactor 0.8 it is -745 - 888 * 0.2 = -922.6.
         float lowestY = -745f - 888f * (1f - Singleton<GameMgr>.Instance.UIScaleFactor);
         // The shadow is moved down by the same amount as the floor, so it stays under the bounce
-        // point at any UI scale.
-        Home_BallShadowImage.rectTransform.localPosition = new Vector3(
-            Home_BallShadowImage.rectTransform.localPosition.x,
-            Home_BallShadowImage.rectTransform.localPosition.y
-            - 888f * (1f - Singleton<GameMgr>.Instance.UIScaleFactor),
-            0);
+        // point at any UI scale. It is moved on the first visit only, as nothing moves it back.
+        if (!isBallShadowAdjusted)
+        {
+            isBallShadowAdjusted = true;
+            Home_BallShadowImage.rectTransform.localPosition = new Vector3(
+                Home_BallShadowImage.rectTransform.localPosition.x,
+                Home_BallShadowImage.rectTransform.localPosition.y
+                - 888f * (1f - Singleton<GameMgr>.Instance.UIScaleFactor),
+                0);
+        }
 
         while (true)
         {

@@ -46,6 +46,12 @@ public class InvertModeListComponent : ModeListComponentBase
         StopCoroutine("ModeAnim");
         LeanTween.cancel(LeftManImage.gameObject);
         LeanTween.cancel(RightManImage.gameObject);
+        LeanTween.cancel(LeftSurpriseImage.gameObject);
+        LeanTween.cancel(RightSurpriseImage.gameObject);
+        LeftSurpriseImage.enabled = false;
+        RightSurpriseImage.enabled = false;
+        LeftSurpriseImage.rectTransform.localScale = Vector3.one;
+        RightSurpriseImage.rectTransform.localScale = Vector3.one;
         LeftManImage.gameObject.transform.localScale = Vector3.one;
         // These positions must match the start of ModeAnim, where left sits at -309.1 and right at
         // -153. The right figure keeps x scale -1 so it stays mirrored.

@@ -749,8 +749,7 @@ public class InvertModeScene : BaseScene
 			TechMgr.Datastore.GameDb.InvertData.BadgeColor = GetScoreClass(PlayerScore).badgeColor;
 		}
 		Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.InvertModeScene_Retry);
-		// GetScoreClass also asks for an interstitial ad on every call, and this path calls it
-		// several times.
+		Singleton<GameMgr>.Instance.ShowAdInterstitial();
 		var classInfo = GetScoreClass(PlayerScore);
 		LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
 		// The best score is read after the update above, so on a new record it shows the score of
@@ -876,6 +875,7 @@ public class InvertModeScene : BaseScene
 			TechMgr.Datastore.GameDb.InvertData.BadgeColor = GetScoreClass(PlayerScore).badgeColor;
 		}
 		Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.InvertModeScene_Retry);
+		Singleton<GameMgr>.Instance.ShowAdInterstitial();
 		var classInfo = GetScoreClass(PlayerScore);
 		LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
 		TechMgr.Datastore.SaveGameDbToDiskIfOk();
@@ -972,9 +972,9 @@ public class InvertModeScene : BaseScene
 				{
 					// This band starts its step at 45 while stage 5 gives only 25, so a step below
 					// zero is clamped and the band starts at its first value.
-					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
-					PlayerSideFrameInterval = PlayerSideFrameInterval * BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
-					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
+					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
+					PlayerSideFrameInterval = PlayerSideFrameInterval * BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
+					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
 				}
 				else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 				{
@@ -1010,9 +1010,9 @@ public class InvertModeScene : BaseScene
 				}
 				else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7)
 				{
-					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
-					PlayerSideFrameInterval = PlayerSideFrameInterval * BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
-					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
+					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
+					PlayerSideFrameInterval = PlayerSideFrameInterval * BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
+					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
 				}
 				else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 				{
@@ -1048,9 +1048,9 @@ public class InvertModeScene : BaseScene
 				}
 				else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7)
 				{
-					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
-					PlayerSideFrameInterval = PlayerSideFrameInterval * BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
-					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 45.0f, 40.0f);
+					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
+					PlayerSideFrameInterval = PlayerSideFrameInterval * BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
+					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5.0f + PlayerScore - 25.0f, 40.0f);
 				}
 				else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 				{
@@ -1349,10 +1349,6 @@ public class InvertModeScene : BaseScene
     /// </summary>
     public ScoreClassInterval GetScoreClass(float score)
     {
-        // Calling this method also asks for an interstitial ad, so every grade lookup can show an
-        // ad.
-        Singleton<GameMgr>.Instance.ShowAdInterstitial();
-
         foreach (var interval in scoreClassIntervalList)
         {
             if (score >= interval.lowerbound && score < interval.upperbound)

@@ -110,8 +110,7 @@ public class ModeSceneBase : BaseScene {
         if (!BTCore.IsInSwingColddown)
         {
             BTCore.IsInSwingColddown = true;
-            // In the Lose state the swing uses the black sequence. GoRight does not choose a
-            // sequence and keeps whichever was last set.
+            // In the Lose state the swing uses the black sequence, as in GoRight.
             if (BTCore.SequenceState == Core.SequenceStates.Lose)
                 BTCore.ManASwingSequenceTmp = BTCore.BlackSwingSequence;
             else
@@ -150,6 +149,10 @@ public class ModeSceneBase : BaseScene {
         if(!BTCore.IsInSwingColddown)
         {
             BTCore.IsInSwingColddown = true;
+            if (BTCore.SequenceState == Core.SequenceStates.Lose)
+                BTCore.ManASwingSequenceTmp = BTCore.BlackSwingSequence;
+            else
+                BTCore.ManASwingSequenceTmp = BTCore.NormalSwingSequence;
             switch(BTCore.ManACurPos)
             {
                 case "A1":

@@ -103,8 +103,7 @@ public partial class OGAd : BasePlugin, IOGAd {
 
     public void ShowInterstitial()
     {
-        // Unlike the banner methods, this has no EnableAllTech or EnableOGAd check and calls the
-        // SDK whatever the switches are.
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd) return;
         Yodo1SdkManager.Instance.ShowAdInterstitial(Yodo1SDKAdCallBack);
     }
 
@@ -145,6 +144,7 @@ public partial class OGAd : BasePlugin, IOGAd {
 
     public void ShowVideo()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd) return;
         Yodo1SdkManager.Instance.ShowAdVideo(Yodo1SDKAdCallBack);
     }
 

@@ -89,7 +89,9 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
 
         initCompleted = false;
 
-        // Take necessary objects from the resource folder.
+        // Take necessary objects from the resource folder. A re-initialise replaces the earlier copy.
+        if (prefab != null)
+            Destroy(prefab);
         prefab = (GameObject) Instantiate(Resources.Load("OGCrossSellAdPrefab"));
         prefab.transform.SetParent(transform, false);
         prefab.SetActive(true);
@@ -597,6 +599,13 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
                                 // the decoded image.
                                 Texture2D tex = new Texture2D(2, 2, TextureFormat.RGB24, false);
                                 tex.LoadImage(imageBytes);
+                                // The previous app's texture and sprite are released before this
+                                // one takes their place.
+                                if (cachedSprite != null)
+                                {
+                                    Destroy(cachedSprite.texture);
+                                    Destroy(cachedSprite);
+                                }
 
                                 cachedSprite = Sprite.Create(tex,
                                     new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
@@ -1245,7 +1254,6 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
         Reset();
         TechMgr.Backdoor.SetStatus("[OGCrossSell] Data Reset.");
 
-        // Init instantiates a fresh ad prefab each time, so a re-initialise adds another copy.
         Init();
     }
     #endregion

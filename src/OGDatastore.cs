@@ -476,11 +476,14 @@ public class OGDatastore : BasePlugin, IOGDatastore
 	// This method is called for each pause ( end of session ).
 	public void SaveAllModelsToDisk ()
 	{
-		// Each model is written straight away. On device, PlayerPrefs.Save is called only if the
-		// 60 s interval has passed.
+		// Each model is written straight away, and on device PlayerPrefs is flushed whatever the
+		// 60 s interval, since the app may be killed in the background.
 		foreach (string model_name in datamodels.Keys)
 		{
 			SaveModelToDisk (datamodels[model_name]);
+		}
+		if (!OGPlatform.IsEditor) {
+			PlayerPrefs.Save ();
 		}
 	}
 
@@ -610,8 +613,7 @@ public class OGDatastore : BasePlugin, IOGDatastore
 				File.Delete (filepath);
 			}
 		}
-		// The PlayerPrefs entry is left in place, so on device the old data is read again on the
-		// next GetModel call.
+		PlayerPrefs.DeleteKey (typeof(T).Name);
 		datamodels.Remove (typeof(T).Name);
 	}
 

@@ -103,6 +103,7 @@ public class OGGeoip : BasePlugin, IOGGeoip
 		else if ((TechMgr.Remote.Config.OGAnalyticsEnableSampling && !TechMgr.Stats.db.isUserInSampleRange) || !TechMgr.Remote.Config.OGAnalyticsEnable)
 		{
 			if (LogEnabled) { UnityEngine.Debug.Log("[OGGeoip] DetectCountry :: isUserInSampleRange or OGAnalyticsEnable false"); }
+			onCountryDetect(false, m_db.country.iso_code, m_db.country.geoname_id, m_db.country.names);
 			return;
 		}
 		if (!m_db.isDetectSuccess) 

@@ -70,6 +70,8 @@ public class PausePageBase : MonoBehaviour
         HomeBtnBgImage.color = JalraTorUtil.HexToColor("161616FF");
         HomeImage.color = Color.white;
         HomeBtnBgImage.gameObject.transform.localScale = Vector3.zero;
+        // The pulse of the last show is stopped; this show starts its own.
+        LeanTween.cancel(ResumeBtnImage.gameObject);
         ResumeBtnImage.rectTransform.localScale = Vector3.zero;
         PauseText.color = JalraTorUtil.HexToColor("16161600");
         HomeBtnBgImage.color = JalraTorUtil.HexToColor("161616FF");

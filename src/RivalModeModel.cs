@@ -426,8 +426,8 @@ public class RivalModeModel : MonoBehaviour
         tournamentNames.Add(new OGTournamentRivalName { StageOrder = 10, Name = "阿强", Position = "程序员" });
         tournamentNames.Add(new OGTournamentRivalName { StageOrder = 11, Name = "小梅", Position = "艺术家" });
         tournamentNames.Add(new OGTournamentRivalName { StageOrder = 12, Name = "阿豪", Position = "市场专家" });
-        tournamentNames.Add(new OGTournamentRivalName { StageOrder = 13, Name = "经理", Position = "小琳" });
-        tournamentNames.Add(new OGTournamentRivalName { StageOrder = 14, Name = "产品经理", Position = "阿文" });
+        tournamentNames.Add(new OGTournamentRivalName { StageOrder = 13, Name = "小琳", Position = "经理" });
+        tournamentNames.Add(new OGTournamentRivalName { StageOrder = 14, Name = "阿文", Position = "产品经理" });
         tournamentNames.Add(new OGTournamentRivalName { StageOrder = 15, Name = "团队", Position = "快拍工作室" });
         OGTournamentDataList = tournamentNames;
 
@@ -581,7 +581,8 @@ public class RivalModeModel : MonoBehaviour
 
         }
         // Any other totalEnemyNum value skips the switch, so stageOrder is used as given to look
-        // up the row. List.Find returns null when no row has that StageOrder.
+        // up the row. A stage past the table's last row plays that row.
+        stageOrder = Mathf.Min(stageOrder, LevelDatas.LevelDataList.Count - 1);
         CurLevelData = LevelDatas.LevelDataList.Find(x => x.StageOrder == stageOrder);
 
         groupEasyProb = CurLevelData.GroupEasyProb;
@@ -790,6 +791,7 @@ public class RivalModeModel : MonoBehaviour
         {
             case FirstVariation.ChangeNothing:
                 nextRoundData.MovementType = _curRoundData.MovementType;
+                nextRoundData.IsFromLeft = _curRoundData.IsFromLeft;
                 break;
             case FirstVariation.ChangeFastSlow:
                 // Fast and slow swap. A movement type other than these two is left at its default.
@@ -797,6 +799,7 @@ public class RivalModeModel : MonoBehaviour
                     nextRoundData.MovementType = MovementType.Fast;
                 else if (_curRoundData.MovementType == MovementType.Fast)
                     nextRoundData.MovementType = MovementType.Slow;
+                nextRoundData.IsFromLeft = _curRoundData.IsFromLeft;
                 break;
             case FirstVariation.ChangeFastSlowAndDirection:
                 if (_curRoundData.MovementType == MovementType.Slow)

@@ -808,7 +808,7 @@ public class TestBridge : MonoBehaviour {
 	/// OnScrollRectValueChange stops it.
 	/// </summary>
 	IEnumerator ScrollFingerAnim(){
-		if (!TechMgr.Datastore.GameDb.IsBridgeScrolledByUser) {
+		if (TechMgr.Datastore.GameDb.IsBridgeScrolledByUser) {
 			StopCoroutine ("ScrollFingerAnim");
 			yield return new WaitForEndOfFrame ();
 		}

@@ -610,8 +610,8 @@ public class TestModeScene : BaseScene
         LeanTween.moveLocalY(BTCore.ManBWinLoseImage.gameObject, (BTCore.ManBWinLoseImage.rectTransform.localPosition.y + 50f), 0.07f).setLoopPingPong(2);
         isLose = true;
         // The retry slot is found as stage order times five plus score. For example, stage 2 with
-        // score 3 uses index 13.
-        TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore] += 1;
+        // score 3 uses index 13. A score above 4 counts in the stage's last slot.
+        TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + Mathf.Min(PlayerScore, 4)] += 1;
         yield return new WaitForSeconds(0.5f);
         if (isGamePause)
         {
@@ -645,7 +645,7 @@ public class TestModeScene : BaseScene
             TechMgr.Datastore.GameDb.EyesightData.BadgeColor = GetScoreClass(PlayerScore).badgeColor;
         }
         Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene_Retry);
-        // GetScoreClass is called again here. Each call also requests an interstitial advert.
+        Singleton<GameMgr>.Instance.ShowAdInterstitial();
         ScoreClassInterval classInfo = GetScoreClass(PlayerScore);
 
         LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
@@ -872,8 +872,6 @@ public class TestModeScene : BaseScene
     }
     public ScoreClassInterval GetScoreClass(float score)
     {
-        // Every call requests an interstitial advert, whatever the score.
-        Singleton<GameMgr>.Instance.ShowAdInterstitial();
         foreach(ScoreClassInterval interval in scoreClassIntervalList)
         {
             // Bands are half-open, lower bound included and upper bound excluded. Score 0 is D,

@@ -776,7 +776,8 @@ public class TournamentBridge : MonoBehaviour
         {
 
             // This loop is not tracked by id. LeanTween.cancel on that image's object is the way
-            // to stop it.
+            // to stop it, as it does here for the loop of an earlier pause.
+            LeanTween.cancel(TournamentBridgeImage[5].gameObject);
             LeanTween.value(TournamentBridgeImage[5].gameObject, (obj) =>
              {
                  TournamentBridgeImage[5].rectTransform.sizeDelta = obj;
@@ -848,7 +849,7 @@ public class TournamentBridge : MonoBehaviour
     /// </summary>
     IEnumerator ScrollFingerAnim()
     {
-        if (!TechMgr.Datastore.GameDb.IsBridgeScrolledByUser)
+        if (TechMgr.Datastore.GameDb.IsBridgeScrolledByUser)
         {
             StopCoroutine("ScrollFingerAnim");
             yield return new WaitForEndOfFrame();

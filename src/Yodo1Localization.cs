@@ -174,7 +174,7 @@ public class Yodo1Localization : MonoBehaviour {
         allSkillDic.Add("size", "尺寸");
         // Keys are case-sensitive, so "size", "Size" and "SIZE" each need their own entry.
         allSkillDic.Add("Size", "尺寸");
-        allSkillDic.Add("SIZE"      , "(尺寸)");
+        allSkillDic.Add("SIZE"      , "尺寸");
         allSkillDic.Add("NO"      , "取消");
         
         //tuto

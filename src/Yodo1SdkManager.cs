@@ -82,7 +82,7 @@ public class Yodo1SdkManager
             // The count is kept with the day it belongs to (the day key GameMgr.LoadAndRefreshVideo
             // compares), so it is cleared on a later day only.
             TechMgr.Datastore.GameDb.NumOfTodayVideoWatch++;
-            TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day;
+            TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day;
             TechMgr.Datastore.SaveGameDbToDiskIfOk();
             SetAdsShowing(false);
             Answer(ref videoCallback, Yodo1AdvertState.SUCCESSFUL);

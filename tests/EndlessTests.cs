@@ -308,7 +308,7 @@ public class EndlessTests : IDisposable
             "call HomeScene.OnConcentrationModeBtnDown", "wait 1.1");
         ConcentrateModeScene scene = Live<ConcentrateModeScene>();
         Db.NumOfTodayVideoWatch = TechMgr.Remote.Config.AdVideoWatchLimitPerDay - 1;
-        Db.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day;
+        Db.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day;
         Miss(scene.BTCore);
         Run("wait 1", "call EndlessResurrectionPopup.OnOKBtnDown", "wait 6");
         Assert.Equal(TechMgr.Remote.Config.AdVideoWatchLimitPerDay, Db.NumOfTodayVideoWatch);

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -88,10 +89,15 @@ public class FrameworkTests : IDisposable
         GameDb db = TechMgr.Datastore.GameDb;
         Assert.Equal(5, db.gameDbSchemaVersion);
         Assert.Equal(300, db.StageRetryCount.Length);
+        TechMgr.Datastore.SaveGameDbToDiskIfOk();
         db.OutterStageOrder = 7;
         db.EyesightData.BestScore = 12.5f;
         db.StageRetryCount[299] = 3;
         EngineHost.SetPause(true);
+        // The pause puts the save in storage at once, less than 60 s after the last flush: an app
+        // killed in the background keeps it.
+        string stored = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(dataPath, "PlayerPrefs.json")))["GameDb"];
+        Assert.Contains(asXml ? "<OutterStageOrder>7</OutterStageOrder>" : "\"OutterStageOrder\":7", stored);
 
         Launch(serverUp: false);
         db = TechMgr.Datastore.GameDb;

@@ -192,6 +192,9 @@ public class StartTests : IDisposable
         Assert.DoesNotContain(audios.AudioSources, s => s.isPlaying);
         audios.PlaySfx(audios.Lose);
         Assert.DoesNotContain(audios.AudioSources, s => s.isPlaying);
+        audios.PauseAll();
+        audios.ResumeAll(null);
+        Assert.DoesNotContain(audios.AudioSources, s => s.isPlaying);
     }
 
     [Fact]

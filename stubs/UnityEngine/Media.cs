@@ -65,11 +65,13 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float panStereo { get; set; }
         public bool loop { get; set; }
-        float startedAt = -1f;
+        float startedAt = -1f, pausedAt;
         bool paused;
         public bool isPlaying => startedAt >= 0 && !paused && clip != null && (loop || Time.time - startedAt < clip.length / Math.Max(0.01f, Math.Abs(pitch)));
         public void Play() { startedAt = Time.time; paused = false; }
-        public void Pause() => paused = true;
+        public void Pause() { if (!paused) pausedAt = Time.time; paused = true; }
+        /// <summary>Goes on from where Pause left it; does nothing to a source that is not paused.</summary>
+        public void UnPause() { if (paused) startedAt += Time.time - pausedAt; paused = false; }
         public void Stop() { startedAt = -1f; paused = false; }
     }
 

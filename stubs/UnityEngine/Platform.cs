@@ -87,8 +87,9 @@ namespace UnityEngine
         internal static void Reset() { QuitRequested = false; OpenedUrls.Clear(); platform = RuntimePlatform.LinuxPlayer; isEditor = false; frameRate = -1; systemLanguage = SystemLanguage.English; }
     }
 
-    /// <summary>Kept in memory and in the file "PlayerPrefs.json" under persistentDataPath, written by
-    /// Save() and by every change, so a later run (or a test after EngineHost.Reset) sees them.</summary>
+    /// <summary>Kept in memory, and in the file "PlayerPrefs.json" under persistentDataPath, written by
+    /// Save() and, as Unity writes them on quit, by EngineHost.Reset, so a later run (or a test after
+    /// EngineHost.Reset) sees them.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, string> data;
@@ -112,13 +113,19 @@ namespace UnityEngine
             }
             catch (Exception e) { Debug.LogWarning("[PlayerPrefs] unreadable file, starting empty: " + e.Message); }
         }
-        internal static void Reload() => data = null;
-        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data, Formatting.Indented));
-        public static void SetString(string key, string value) { Data[key] = value ?? ""; Save(); }
+        internal static void Reload()
+        {
+            if (data != null && Directory.Exists(Path.GetDirectoryName(loadedFrom))) Write(loadedFrom, data);
+            data = null;
+        }
+        static void Write(string path, Dictionary<string, string> values) => File.WriteAllText(path, JsonConvert.SerializeObject(values, Formatting.Indented));
+        public static void Save() => Write(FilePath, Data);
+        public static void SetString(string key, string value) => Data[key] = value ?? "";
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteAll() { Data.Clear(); Save(); }
+        public static void DeleteKey(string key) => Data.Remove(key);
+        public static void DeleteAll() => Data.Clear();
     }
 
     public static class Resources
