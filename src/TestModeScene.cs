@@ -133,6 +133,7 @@ public class TestModeScene : BaseScene
         PausePage.ResetOnLeaveScene();
         ResultPage.ResetOnLeaveScene();
         PlayerControl.ResetOnLeaveScene();
+        RoundCount = 0;
         // The pause flag is cleared so that the next visit does not begin in the paused wait path
         // of the coroutines.
         isGamePause = false;

@@ -113,6 +113,8 @@ public class EndlessTests : IDisposable
         Assert.Equal("3", scene.ResultPage.ScoreText.text);
         Assert.Equal("C", scene.ResultPage.ScoreClassText.text);
         Assert.Equal(3f, Db.EyesightData.BestScore);
+        // One interstitial request a loss, however many grade lookups the best score takes.
+        Assert.Equal(2, Game.yodo1AdNumOfAttempt);
 
         Run("key escape", "wait 4.5");
         Assert.Equal(GameMgr.SceneEnum.EyesightModeScene, Game.curSceneState);
@@ -172,6 +174,7 @@ public class EndlessTests : IDisposable
         Assert.Equal(string.Format("{0:F1}", time).Replace('.', '\''), scene.ResultPage.ScoreText.text);
         Assert.Equal(time, Db.ConcentrateData.BestScore);
         Assert.Equal(time < 3f ? "D" : "C", scene.ResultPage.ScoreClassText.text);
+        Assert.Equal(1, Game.yodo1AdNumOfAttempt);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -207,6 +210,7 @@ public class EndlessTests : IDisposable
         Assert.Equal("12", scene.ResultPage.ScoreText.text);
         Assert.Equal("B", scene.ResultPage.ScoreClassText.text);
         Assert.Equal(12f, Db.InvertData.BestScore);
+        Assert.Equal(2, Game.yodo1AdNumOfAttempt);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -232,6 +236,14 @@ public class EndlessTests : IDisposable
         Assert.Equal(GameMgr.SceneEnum.TestModeScene, Game.curSceneState);
         Assert.Equal(0, scene.PlayerScore);
         Return(scene.BTCore);
+
+        // A loss past four points counts in the stage's last retry slot.
+        scene.PlayerScore = 7;
+        Miss(scene.BTCore);
+        Run("wait 4");
+        Assert.Equal("7", scene.ResultPage.ScoreText.text);
+        Assert.Equal(new[] { 0, 1, 0, 0, 1, 0, 0, 0 }, Db.StageRetryCount.Take(8));
+        Assert.Equal(2, Game.yodo1AdNumOfAttempt);
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -277,4 +277,25 @@ public class RivalTests : IDisposable
         Assert.False(scene.RivalModeTutorial.IsShowing);
         Assert.True(PlayRally(scene, true));
     }
+
+    [Fact]
+    public void AStagePastTheLevelTablePlaysItsLastRowAndABallWithNoDirectionChangeKeepsItsSide()
+    {
+        Boot();
+        RivalModeModel model = UnityEngine.Object.FindObjectOfType<RivalModeScene>().RivalModeModel;
+        model.Init();
+        // With 50 rivals, stage 249 is shifted to the table's last row, 79, and stage 250 to row 80.
+        Assert.Equal(50, Db.totalEnemyNum);
+        UnityEngine.Random.InitState(7);
+        model.LoadLevelProb(249);
+        int lastRowGoal = model.Level_Goal();
+        UnityEngine.Random.InitState(7);
+        model.LoadLevelProb(250);
+        Assert.Equal(lastRowGoal, model.Level_Goal());
+
+        RoundData fromRight = new RoundData { IsFromLeft = false, MovementType = MovementType.Slow };
+        Assert.False(model.BallData(fromRight, FirstVariation.ChangeNothing, SecondVariation.Nothing).IsFromLeft);
+        Assert.False(model.BallData(fromRight, FirstVariation.ChangeFastSlow, SecondVariation.Nothing).IsFromLeft);
+        Assert.True(model.BallData(fromRight, FirstVariation.ChangeDirection, SecondVariation.Nothing).IsFromLeft);
+    }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The game as the host starts it: the scene of example/Program.cs, driven by its typed commands.
@@ -140,8 +141,11 @@ public class StartTests : IDisposable
         Assert.False(Game.Settings.IsSettingShow);
         Assert.False(eyesight.PausePage.MainObj.activeInHierarchy);
 
-        // The pause page's home button leaves the match.
-        Run("call Table_Settings.OnSettingBtnDown", "call PausePageBase.OnHomeBtnClick");
+        // Shown again, the pause page pops its resume button in from nothing; then its home button
+        // leaves the match.
+        Run("call Table_Settings.OnSettingBtnDown", "wait 0.1");
+        Assert.Equal(Vector3.zero, eyesight.PausePage.ResumeBtnImage.transform.localScale);
+        Run("call PausePageBase.OnHomeBtnClick");
         Assert.True(Shown<HomeScene>());
         Assert.False(Shown<EyesightModeScene>());
         Assert.Equal(GameMgr.SceneEnum.HomeScene, Game.curSceneState);
@@ -186,6 +190,12 @@ public class StartTests : IDisposable
         Assert.Equal(1f, audios.BGMVolume(), 2);
         Run("wait 6");
         Assert.Contains(audios.AudioSources.Skip(1), s => s.clip == audios.PingPongPlayer);
+
+        // Back home from a match, the ball's shadow lies where it lay on the first visit.
+        Image shadow = UnityEngine.Object.FindObjectOfType<HomeScene>().Home_BallShadowImage;
+        float shadowY = shadow.rectTransform.localPosition.y;
+        Run("call HomeScene.OnEyesightModeBtnDown", "wait 3.3", "call Table_Settings.OnSettingBtnDown", "call PausePageBase.OnHomeBtnClick", "wait 2");
+        Assert.Equal(shadowY, shadow.rectTransform.localPosition.y);
 
         Run("call Table_Settings.OnVolumeBtnDown");
         Assert.False(audios.AudioSources[0].isPlaying);
