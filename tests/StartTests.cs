@@ -203,6 +203,7 @@ public class StartTests : IDisposable
         audios.PlaySfx(audios.Lose);
         Assert.DoesNotContain(audios.AudioSources, s => s.isPlaying);
         audios.PauseAll();
+        Run("wait 1");
         audios.ResumeAll(null);
         Assert.DoesNotContain(audios.AudioSources, s => s.isPlaying);
     }

@@ -71,7 +71,7 @@ namespace UnityEngine
         public void Play() { startedAt = Time.time; paused = false; }
         public void Pause() { if (!paused) pausedAt = Time.time; paused = true; }
         /// <summary>Goes on from where Pause left it; does nothing to a source that is not paused.</summary>
-        public void UnPause() { if (paused) startedAt += Time.time - pausedAt; paused = false; }
+        public void UnPause() { if (paused && startedAt >= 0) startedAt += Time.time - pausedAt; paused = false; }
         public void Stop() { startedAt = -1f; paused = false; }
     }
 
