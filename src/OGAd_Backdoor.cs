@@ -36,17 +36,17 @@ public partial class OGAd : BasePlugin {
         TechMgr.Backdoor.AddButton("Hide Banner", HideBanner);
         TechMgr.Backdoor.AddSpacing();
         TechMgr.Backdoor.AddButton("Has Interstitial", () => {
-            bool hasso = HasInterstitial();
-            TechMgr.Backdoor.SetStatus("HasInterstitial " + hasso);
-            Debug.Log("[OGAd] Has Interstitial:" + hasso);
+            bool hasInterstitial = HasInterstitial();
+            TechMgr.Backdoor.SetStatus("HasInterstitial " + hasInterstitial);
+            Debug.Log("[OGAd] Has Interstitial:" + hasInterstitial);
         });
         TechMgr.Backdoor.AddButton("Load Interstitial", LoadInterstitial);
         TechMgr.Backdoor.AddButton("Show Interstitial", ShowInterstitial);
         TechMgr.Backdoor.AddSpacing();
         TechMgr.Backdoor.AddButton("Has Video", () => {
-            bool hasso = HasVideo();
-            TechMgr.Backdoor.SetStatus("Has Video " + hasso);
-            Debug.Log("[OGAd] Has Video:" + hasso);
+            bool hasVideo = HasVideo();
+            TechMgr.Backdoor.SetStatus("Has Video " + hasVideo);
+            Debug.Log("[OGAd] Has Video:" + hasVideo);
         });
         TechMgr.Backdoor.AddButton("Load Video", LoadVideo);
         TechMgr.Backdoor.AddButton("Show Video", ShowVideo);

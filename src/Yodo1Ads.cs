@@ -11,7 +11,7 @@ public class Yodo1Ads : MonoBehaviour {
 	/// Set by the first banner press so the alignment is applied only once per instance of this
 	/// component; reloading the scene starts it as false again.
 	/// </summary>
-	private bool isRunTimes;
+	private bool isBannerAlignSet;
 	// Use this for initialization
 	void Start () {
 		// Each ad type gets its own handler, and all of them only log, so later events for one
@@ -163,12 +163,12 @@ public class Yodo1Ads : MonoBehaviour {
 		// 调用banner，随便调用，注意会被后台自动销毁的。建议每次检查之后在调用显示show
 		if(GUI.Button(new Rect(labelOriginX, labelOriginY*4+labelHeight*3, labelWidth, labelHeight), "播放Banner"))
 		{
-			if(!isRunTimes)
+			if(!isBannerAlignSet)
 			{
 				// The flags are OR'd together so the banner is centered horizontally and also
 				// placed at the bottom.
 				Yodo1U3dAdvert.SetBannerAlign(Yodo1U3dConstants.BannerAdAlign.BannerAdAlignCenterHorizontal | Yodo1U3dConstants.BannerAdAlign.BannerAdAlignBottom);
-				isRunTimes = true;
+				isBannerAlignSet = true;
 			}
 			Yodo1U3dAdvert.ShowBanner();
 		}

@@ -87,10 +87,10 @@ public class Yodo1Debug : MonoBehaviour {
     public void hasCommunity() {
         // Same pattern as hasMoreGame: query the SDK once, log, then show the result if a label
         // exists.
-        bool hasStrategy = Yodo1U3dUtils.HasCommunity();
-        Debug.Log("乒乓之王 4399游戏盒子 hasCommunity: " + hasStrategy);
+        bool hasCommunity = Yodo1U3dUtils.HasCommunity();
+        Debug.Log("乒乓之王 4399游戏盒子 hasCommunity: " + hasCommunity);
         if (hasCommunityTxt != null) {
-            if (hasStrategy) {
+            if (hasCommunity) {
                 hasCommunityTxt.text = "有活动";
             } else {
                 hasCommunityTxt.text = "没有活动";
