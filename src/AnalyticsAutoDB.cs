@@ -232,7 +232,7 @@ public class AnalyticsAutoDB
         // Adds the whole day count since first activity only when it passed the last entry, e.g.
         // first active 3.5 days ago with last entry 2 gives 3 appended; repeated calls on the same
         // day add nothing.
-        if (activeDayList[this.activeDayList.Count - 1] < ((TimeSpan)(System.DateTime.UtcNow - TechMgr.Stats.db.dateTimeFirstActive)).Days)
+        if (activeDayList[this.activeDayList.Count - 1] < (System.DateTime.UtcNow - TechMgr.Stats.db.dateTimeFirstActive).Days)
         {
             this.activeDayList.Add((System.DateTime.UtcNow - TechMgr.Stats.db.dateTimeFirstActive).Days);
         }

@@ -743,8 +743,7 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
             config = newModel;
 
             // Skip verifying local vs downloaded config, just write to disk.
-            string configString = www.text;
-            File.WriteAllText(ConfigFilePath, configString);
+            File.WriteAllText(ConfigFilePath, www.text);
         }
 
         if (config != null && LogEnabled)
@@ -836,7 +835,7 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
 
                             if (LogEnabled)
                                 Debug.Log("[OGCrossSell] Image [ " + imageUrl + " ] downloaded successfully. File size = " +
-                                    Mathf.RoundToInt((float)(www.bytesDownloaded / 1024f)) + " kb");
+                                    Mathf.RoundToInt(www.bytesDownloaded / 1024f) + " kb");
                         }
                         catch (System.Exception e)
                         {

@@ -554,8 +554,7 @@ public class OGDatastore : BasePlugin, IOGDatastore
 		string filepath = string.Format (DsFilepathFormat, typeof(T).Name);
 		if (File.Exists (filepath)) 
 		{
-			string xmlString = File.ReadAllText (filepath);
-			return xmlString;
+			return File.ReadAllText (filepath);
 		}
 		return null;
 	}

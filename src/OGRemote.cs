@@ -292,10 +292,8 @@ public class OGRemote : BasePlugin, IOGRemote {
 
                         // The raw response is written without changes. This exact text is read
                         // back by LoadConfigFromDiskOrCreateNew on the next launch.
-                        string sanitizedXmlStr = www.text;
-                        
                         // Write the xml into file
-                        System.IO.File.WriteAllText(ConfigFilePath, sanitizedXmlStr);
+                        System.IO.File.WriteAllText(ConfigFilePath, www.text);
                     }
                 }
 
