@@ -409,11 +409,11 @@ public class GameMgr : Singleton<GameMgr>
             // value since the last full-screen ad.
             if (numOfAttempt > kv.Key && TechMgr.Stats.AppTimeInSeconds - lastInterstitialShowTime > kv.Value)
             {
-                int number = UnityEngine.Random.Range(1, 101);
+                int roll = UnityEngine.Random.Range(1, 101);
 
                 // A roll of 1 to 100 above the remote probability prefers a real interstitial;
                 // otherwise cross-promotion is shown.
-                if (number > TechMgr.Remote.Config.OGCrossSellInterstitialShowProbability)
+                if (roll > TechMgr.Remote.Config.OGCrossSellInterstitialShowProbability)
                 {
                     //뷴Show로 보낸다.
                     if (TechMgr.Ad.HasInterstitial())
@@ -472,9 +472,9 @@ public class GameMgr : Singleton<GameMgr>
             // both.
             if (numOfAttempt_endless > kv.Key && TechMgr.Stats.AppTimeInSeconds - lastInterstitialShowTime > kv.Value)
             {
-                int number = UnityEngine.Random.Range(1, 101);
+                int roll = UnityEngine.Random.Range(1, 101);
 
-                if (number > TechMgr.Remote.Config.OGCrossSellInterstitialShowProbability)
+                if (roll > TechMgr.Remote.Config.OGCrossSellInterstitialShowProbability)
                 {
                     //뷴Show로 보낸다.
                     if (TechMgr.Ad.HasInterstitial())

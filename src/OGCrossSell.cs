@@ -311,9 +311,9 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
         // Clicked skus are stored as one comma-joined string. Matching is exact and
         // case-sensitive.
         string[] skus = db.clickedYesStrings.Split(',');
-        foreach (string i in skus)
+        foreach (string clickedSku in skus)
         {
-            if (i == sku)
+            if (clickedSku == sku)
             {
                 return true;
             }

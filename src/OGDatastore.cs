@@ -567,26 +567,26 @@ public class OGDatastore : BasePlugin, IOGDatastore
 		}
 		string[] filepaths = Directory.GetFiles (DsDirectory);
 
-		string xmlString2 = null;
+		string allModels = null;
 		// On device the models are read from PlayerPrefs for the cached types only. In the editor
 		// every file in the folder is read, cached or not.
 		if(!OGPlatform.IsEditor){
 			foreach (string model_name in datamodels.Keys) {
-				xmlString2 += PlayerPrefs.GetString (model_name) + "\n\n\n";
+				allModels += PlayerPrefs.GetString (model_name) + "\n\n\n";
 			}
 		}else{
 			if (filepaths != null) {
 				foreach (string filepath in filepaths) {
-					if (xmlString2 == null) {
-						xmlString2 = File.ReadAllText (filepath);
+					if (allModels == null) {
+						allModels = File.ReadAllText (filepath);
 					} else {
 						string xmlString = File.ReadAllText (filepath);
-						xmlString2 = xmlString2 + "\n\n\n" + xmlString;
+						allModels = allModels + "\n\n\n" + xmlString;
 					}
 				}
 			}
 		}
-		return xmlString2;
+		return allModels;
 	}
 
 	public void __DeleteAllModelsFromDisk() 
