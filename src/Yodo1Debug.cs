@@ -24,14 +24,12 @@ public class Yodo1Debug : MonoBehaviour {
 
     void SetPlayerInvincibleStateTxt()
     {
-        bool isInvincible = IsPlayerInvincible;
-
         // The flag is still set even when no label is assigned; only the display is skipped.
         if (playerInvincibleStateTxt == null) {
             return;
         }
 
-        if (isInvincible) {
+        if (IsPlayerInvincible) {
             playerInvincibleStateTxt.text = "无敌";
             playerInvincibleStateTxt.color = Color.red;
         } else {
