@@ -134,7 +134,7 @@ public class EyesightModeScene : BaseScene
   protected override void OnViewEnable()
   {
     // The music fades from full volume to 0.15 over 4.5 s, tweened on the audio object.
-    LeanTween.value(((Component)Singleton<GameMgr>.Instance.Audios).gameObject, (Action<float>)delegate(float obj)
+    LeanTween.value(Singleton<GameMgr>.Instance.Audios.gameObject, delegate(float obj)
     {
       Singleton<GameMgr>.Instance.Audios.SetBGMVolume(obj);
     }, 1f, 0.15f, 4.5f);
@@ -183,10 +183,10 @@ public class EyesightModeScene : BaseScene
     RoundCount = 0;
     isGamePause = false;
     ScoreText.text = "1";
-    ((Graphic)ScoreText).color = JalraTorUtil.HexToColor("161616FF");
-    ((Graphic)ModeText).color = JalraTorUtil.HexToColor("161616FF");
-    ((Behaviour)Singleton<GameMgr>.Instance.Settings.SettingBtnTouchPanel).enabled = false;
-    ((Component)BTCore).gameObject.transform.localScale = Vector3.one;
+    ScoreText.color = JalraTorUtil.HexToColor("161616FF");
+    ModeText.color = JalraTorUtil.HexToColor("161616FF");
+    Singleton<GameMgr>.Instance.Settings.SettingBtnTouchPanel.enabled = false;
+    BTCore.gameObject.transform.localScale = Vector3.one;
     PlayerControl.ResetOnLeaveScene();
     ResultPage.ResetOnLeaveScene();
     PausePage.ResetOnLeaveScene();
@@ -277,12 +277,12 @@ public class EyesightModeScene : BaseScene
     {
       BTCore.ChangeTrailImage("From-" + BTCore.ManBCurPos + "-" + BTCore.ManAHitPos + "-Slow Image");
       BTCore.ChangeSequence("From-" + BTCore.ManBCurPos + "-" + BTCore.ManAHitPos + "-Slow Image");
-      LeanTween.value(((Component)this).gameObject, (Action<float>)delegate(float obj)
+      LeanTween.value(gameObject, delegate(float obj)
       {
         BTCore.SetFromBallFrameInterval(obj);
       }, MiddleFrameInterval * 0.4f, MiddleFrameInterval, MiddleFrameInterval * 6f).setOnComplete((Action)delegate
       {
-        LeanTween.value(((Component)this).gameObject, (Action<float>)delegate(float obj)
+        LeanTween.value(gameObject, delegate(float obj)
         {
           BTCore.SetFromBallFrameInterval(obj);
         }, MiddleFrameInterval, 0.024f, MiddleFrameInterval * 5f);
@@ -474,14 +474,14 @@ public class EyesightModeScene : BaseScene
         break;
       case "A2":
         BTCore.ManACurPos = "A1";
-        LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
+        LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
         {
           BTCore.ManASwing();
         });
         break;
       case "A3":
         BTCore.ManACurPos = "A1";
-        LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
+        LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
         {
           BTCore.ManASwing();
         });
@@ -504,7 +504,7 @@ public class EyesightModeScene : BaseScene
         if (BTCore.ManAHitPos == "A3")
         {
           BTCore.ManACurPos = "A3";
-          LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(0f, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
+          LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(0f, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
           {
             BTCore.ManASwing();
           });
@@ -512,7 +512,7 @@ public class EyesightModeScene : BaseScene
         else
         {
           BTCore.ManACurPos = "A2";
-          LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(0f, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
+          LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(0f, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack).setOnComplete((Action)delegate
           {
             BTCore.ManASwing();
           });
@@ -578,10 +578,10 @@ public class EyesightModeScene : BaseScene
       {
         PlayerControl.ShowHitBtn(1f);
         TouchBlockEnable(block: false);
-        LeanTween.moveLocalY(((Component)BTCore.ManBFirstLookImage).gameObject, ((Component)BTCore.ManBFirstLookImage).transform.localPosition.y + 30f, 0.05f).setLoopPingPong(1).setOnComplete((Action)delegate
+        LeanTween.moveLocalY(BTCore.ManBFirstLookImage.gameObject, BTCore.ManBFirstLookImage.transform.localPosition.y + 30f, 0.05f).setLoopPingPong(1).setOnComplete((Action)delegate
         {
-          ((Behaviour)BTCore.ManBFirstLookImage).enabled = false;
-          ((Behaviour)BTCore.ManBImage).enabled = true;
+          BTCore.ManBFirstLookImage.enabled = false;
+          BTCore.ManBImage.enabled = true;
         });
       });
     });
@@ -614,10 +614,10 @@ public class EyesightModeScene : BaseScene
       {
         PlayerControl.ShowHitBtn(1f);
         TouchBlockEnable(block: false);
-        LeanTween.moveLocalY(((Component)BTCore.ManBFirstLookImage).gameObject, ((Component)BTCore.ManBFirstLookImage).transform.localPosition.y + 30f, 0.05f).setLoopPingPong(1).setOnComplete((Action)delegate
+        LeanTween.moveLocalY(BTCore.ManBFirstLookImage.gameObject, BTCore.ManBFirstLookImage.transform.localPosition.y + 30f, 0.05f).setLoopPingPong(1).setOnComplete((Action)delegate
         {
-          ((Behaviour)BTCore.ManBFirstLookImage).enabled = false;
-          ((Behaviour)BTCore.ManBImage).enabled = true;
+          BTCore.ManBFirstLookImage.enabled = false;
+          BTCore.ManBImage.enabled = true;
         });
       });
     });
@@ -690,13 +690,13 @@ public class EyesightModeScene : BaseScene
       BTCore.ManAImage.sprite = BTCore.BlackSwingSequence[0];
     }
     BTCore.ManASwingSequenceTmp = BTCore.BlackSwingSequence;
-    ((Graphic)BTCore.BallTrailImageTmp).color = Color.white;
-    ((Graphic)ScoreText).color = Color.white;
-    ((Graphic)BgImage).color = JalraTorUtil.HexToColor("161616FF");
-    ((Graphic)ModeText).color = Color.white;
+    BTCore.BallTrailImageTmp.color = Color.white;
+    ScoreText.color = Color.white;
+    BgImage.color = JalraTorUtil.HexToColor("161616FF");
+    ModeText.color = Color.white;
     Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Lose);
-    ((Behaviour)BTCore.ManASurpriseImage).enabled = true;
-    LeanTween.scale(((Component)BTCore.ManASurpriseImage).gameObject, new Vector3(3f, 2.4f, 0f), 0.3f).setEase(LeanTweenType.easeOutBounce);
+    BTCore.ManASurpriseImage.enabled = true;
+    LeanTween.scale(BTCore.ManASurpriseImage.gameObject, new Vector3(3f, 2.4f, 0f), 0.3f).setEase(LeanTweenType.easeOutBounce);
     yield return new WaitForSeconds(0.7f);
     if (isGamePause)
     {
@@ -706,44 +706,44 @@ public class EyesightModeScene : BaseScene
     switch (BTCore.ManACurPos)
     {
       case "A1":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(-331f * Singleton<GameMgr>.Instance.UIScaleFactor, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(-331f * Singleton<GameMgr>.Instance.UIScaleFactor, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "A2":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "A3":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
     }
     switch (BTCore.ManBCurPos)
     {
       case "B1":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(404.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(404.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "B2":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "B3":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
     }
-    ((Behaviour)BTCore.ManAImage).enabled = false;
-    ((Behaviour)BTCore.ManAA3Image).enabled = false;
-    ((Behaviour)BTCore.ManBImage).enabled = false;
+    BTCore.ManAImage.enabled = false;
+    BTCore.ManAA3Image.enabled = false;
+    BTCore.ManBImage.enabled = false;
     BTCore.ManAWinLoseImage.sprite = BTCore.BlackManLoseSprite;
     BTCore.ManBWinLoseImage.sprite = BTCore.BlackManWinSprite;
-    ((Graphic)BTCore.ManAWinLoseImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Graphic)BTCore.ManBWinLoseImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Graphic)BTCore.ManBWinLoseImage).SetNativeSize();
-    ((Graphic)BTCore.ManAWinLoseImage).SetNativeSize();
-    ((Behaviour)BTCore.ManAWinLoseImage).enabled = true;
-    ((Behaviour)BTCore.ManBWinLoseImage).enabled = true;
-    ((Behaviour)BTCore.ManASurpriseImage).enabled = false;
+    BTCore.ManAWinLoseImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManBWinLoseImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManBWinLoseImage.SetNativeSize();
+    BTCore.ManAWinLoseImage.SetNativeSize();
+    BTCore.ManAWinLoseImage.enabled = true;
+    BTCore.ManBWinLoseImage.enabled = true;
+    BTCore.ManASurpriseImage.enabled = false;
     if (isGamePause)
     {
       yield return WaitForEndOfFrameDelay;
     }
-    LeanTween.moveLocalY(((Component)BTCore.ManBWinLoseImage).gameObject, ((Transform)((Graphic)BTCore.ManBWinLoseImage).rectTransform).localPosition.y + 50f, 0.07f).setLoopPingPong(2);
+    LeanTween.moveLocalY(BTCore.ManBWinLoseImage.gameObject, BTCore.ManBWinLoseImage.rectTransform.localPosition.y + 50f, 0.07f).setLoopPingPong(2);
     // Must be set before ResurrectionSetValue runs at the end, or that call returns at once and
     // play never resumes.
     isLose = true;
@@ -782,7 +782,7 @@ public class EyesightModeScene : BaseScene
     Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene_Retry);
     Singleton<GameMgr>.Instance.ShowAdInterstitial();
     ScoreClassInterval classInfo = GetScoreClass(PlayerScore);
-    LeanTween.textColor(((Graphic)ModeText).rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
+    LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
     TechMgr.Datastore.SaveGameDbToDiskIfOk();
     ResurrectionSetValue();
   }
@@ -810,13 +810,13 @@ public class EyesightModeScene : BaseScene
       BTCore.ManAImage.sprite = BTCore.BlackSwingSequence[0];
     }
     BTCore.ManASwingSequenceTmp = BTCore.BlackSwingSequence;
-    ((Graphic)BTCore.BallTrailImageTmp).color = Color.white;
-    ((Graphic)ScoreText).color = Color.white;
-    ((Graphic)BgImage).color = JalraTorUtil.HexToColor("161616FF");
-    ((Graphic)ModeText).color = Color.white;
+    BTCore.BallTrailImageTmp.color = Color.white;
+    ScoreText.color = Color.white;
+    BgImage.color = JalraTorUtil.HexToColor("161616FF");
+    ModeText.color = Color.white;
     Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Lose);
-    ((Behaviour)BTCore.ManASurpriseImage).enabled = true;
-    LeanTween.scale(((Component)BTCore.ManASurpriseImage).gameObject, new Vector3(3f, 2.4f, 0f), 0.3f).setEase(LeanTweenType.easeOutBounce);
+    BTCore.ManASurpriseImage.enabled = true;
+    LeanTween.scale(BTCore.ManASurpriseImage.gameObject, new Vector3(3f, 2.4f, 0f), 0.3f).setEase(LeanTweenType.easeOutBounce);
     yield return new WaitForSeconds(0.7f);
     if (isGamePause)
     {
@@ -826,44 +826,44 @@ public class EyesightModeScene : BaseScene
     switch (BTCore.ManACurPos)
     {
       case "A1":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(-331f * Singleton<GameMgr>.Instance.UIScaleFactor, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(-331f * Singleton<GameMgr>.Instance.UIScaleFactor, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "A2":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "A3":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
     }
     switch (BTCore.ManBCurPos)
     {
       case "B1":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(404.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(404.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "B2":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "B3":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
     }
-    ((Behaviour)BTCore.ManAImage).enabled = false;
-    ((Behaviour)BTCore.ManAA3Image).enabled = false;
-    ((Behaviour)BTCore.ManBImage).enabled = false;
+    BTCore.ManAImage.enabled = false;
+    BTCore.ManAA3Image.enabled = false;
+    BTCore.ManBImage.enabled = false;
     BTCore.ManAWinLoseImage.sprite = BTCore.BlackManLoseSprite;
     BTCore.ManBWinLoseImage.sprite = BTCore.BlackManWinSprite;
-    ((Graphic)BTCore.ManAWinLoseImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Graphic)BTCore.ManBWinLoseImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Graphic)BTCore.ManBWinLoseImage).SetNativeSize();
-    ((Graphic)BTCore.ManAWinLoseImage).SetNativeSize();
-    ((Behaviour)BTCore.ManAWinLoseImage).enabled = true;
-    ((Behaviour)BTCore.ManBWinLoseImage).enabled = true;
-    ((Behaviour)BTCore.ManASurpriseImage).enabled = false;
+    BTCore.ManAWinLoseImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManBWinLoseImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManBWinLoseImage.SetNativeSize();
+    BTCore.ManAWinLoseImage.SetNativeSize();
+    BTCore.ManAWinLoseImage.enabled = true;
+    BTCore.ManBWinLoseImage.enabled = true;
+    BTCore.ManASurpriseImage.enabled = false;
     if (isGamePause)
     {
       yield return WaitForEndOfFrameDelay;
     }
-    LeanTween.moveLocalY(((Component)BTCore.ManBWinLoseImage).gameObject, ((Transform)((Graphic)BTCore.ManBWinLoseImage).rectTransform).localPosition.y + 50f, 0.07f).setLoopPingPong(2);
+    LeanTween.moveLocalY(BTCore.ManBWinLoseImage.gameObject, BTCore.ManBWinLoseImage.rectTransform.localPosition.y + 50f, 0.07f).setLoopPingPong(2);
     // Enables ResultPage_OnRetryBtnClick. It is set after the poses appear, so retry cannot start
     // mid-animation.
     isLose = true;
@@ -879,7 +879,7 @@ public class EyesightModeScene : BaseScene
     {
       yield return WaitForEndOfFrameDelay;
     }
-    ((Component)ResultPage).gameObject.SetActive(true);
+    ResultPage.gameObject.SetActive(true);
     if (TechMgr.Datastore.GameDb.EyesightData.HasPlay)
     {
       if (PlayerScore > TechMgr.Datastore.GameDb.EyesightData.BestScore)
@@ -899,7 +899,7 @@ public class EyesightModeScene : BaseScene
     Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene_Retry);
     Singleton<GameMgr>.Instance.ShowAdInterstitial();
     ScoreClassInterval classInfo = GetScoreClass(PlayerScore);
-    LeanTween.textColor(((Graphic)ModeText).rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
+    LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
     // Score and best score are sent as strings. The grade comes from PlayerScore, not from the
     // stored best.
     ResultPage.ShowResultPage(PlayerScore + string.Empty, TechMgr.Datastore.GameDb.EyesightData.BestScore + string.Empty, classInfo.className, classInfo.badgeColor, classInfo.talkWord);
@@ -916,29 +916,29 @@ public class EyesightModeScene : BaseScene
     {
       yield return WaitForEndOfFrameDelay;
     }
-    ((Behaviour)BTCore.ManBSurpriseImage).enabled = true;
+    BTCore.ManBSurpriseImage.enabled = true;
     switch (BTCore.ManACurPos)
     {
       case "A1":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(-331f * Singleton<GameMgr>.Instance.UIScaleFactor, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(-331f * Singleton<GameMgr>.Instance.UIScaleFactor, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "A2":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "A3":
-        ((Component)BTCore.ManAWinLoseImage).transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManAWinLoseImage.transform.localPosition = new Vector3(0f, -424.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
     }
     switch (BTCore.ManBCurPos)
     {
       case "B1":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(404.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(404.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "B2":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
       case "B3":
-        ((Component)BTCore.ManBWinLoseImage).transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+        BTCore.ManBWinLoseImage.transform.localPosition = new Vector3(49.3f * Singleton<GameMgr>.Instance.UIScaleFactor, 253.5f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
         break;
     }
     TouchBlockEnable(block: true);
@@ -947,18 +947,18 @@ public class EyesightModeScene : BaseScene
     {
       yield return WaitForEndOfFrameDelay;
     }
-    ((Behaviour)BTCore.ManBSurpriseImage).enabled = false;
-    ((Behaviour)BTCore.ManAImage).enabled = false;
-    ((Behaviour)BTCore.ManBImage).enabled = false;
-    ((Graphic)BTCore.ManBWinLoseImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Graphic)BTCore.ManAWinLoseImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Behaviour)BTCore.ManAWinLoseImage).enabled = true;
-    ((Behaviour)BTCore.ManBWinLoseImage).enabled = true;
+    BTCore.ManBSurpriseImage.enabled = false;
+    BTCore.ManAImage.enabled = false;
+    BTCore.ManBImage.enabled = false;
+    BTCore.ManBWinLoseImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManAWinLoseImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManAWinLoseImage.enabled = true;
+    BTCore.ManBWinLoseImage.enabled = true;
     BTCore.ManAWinLoseImage.sprite = BTCore.NormalWinSprite;
     BTCore.ManBWinLoseImage.sprite = BTCore.NormalLoseSprite;
-    LeanTween.moveLocalY(((Component)BTCore.ManAWinLoseImage).gameObject, ((Component)BTCore.ManAWinLoseImage).gameObject.transform.localPosition.y + 50f, 0.07f).setLoopPingPong(2);
-    ((Graphic)BTCore.ManAWinLoseImage).SetNativeSize();
-    ((Graphic)BTCore.ManBWinLoseImage).SetNativeSize();
+    LeanTween.moveLocalY(BTCore.ManAWinLoseImage.gameObject, BTCore.ManAWinLoseImage.gameObject.transform.localPosition.y + 50f, 0.07f).setLoopPingPong(2);
+    BTCore.ManAWinLoseImage.SetNativeSize();
+    BTCore.ManBWinLoseImage.SetNativeSize();
     yield return new WaitForSeconds(0.15f);
     if (isGamePause)
     {
@@ -973,11 +973,11 @@ public class EyesightModeScene : BaseScene
     // below 0.85^9 of its start.
     if (PlayerScore < 11)
     {
-      LeanTween.scale(((Component)BTCore).gameObject, ((Component)BTCore).gameObject.transform.localScale * 0.85f, 1f).setEase(LeanTweenType.easeInOutElastic);
+      LeanTween.scale(BTCore.gameObject, BTCore.gameObject.transform.localScale * 0.85f, 1f).setEase(LeanTweenType.easeInOutElastic);
     }
     yield return new WaitForSeconds(0.8f);
     ScoreText.text = PlayerScore + string.Empty;
-    LeanTween.scale(((Component)ScoreText).gameObject, Vector3.one * 1.1f, 0.12f).setLoopPingPong(1);
+    LeanTween.scale(ScoreText.gameObject, Vector3.one * 1.1f, 0.12f).setLoopPingPong(1);
     yield return new WaitForSeconds(0.5f);
     // Level number = 3 + 2 × score, for example 5 at score 1 and 53 at score 25. Above that the
     // level is fixed at 70.
@@ -1016,8 +1016,8 @@ public class EyesightModeScene : BaseScene
   /// </summary>
   public void TouchBlockEnable(bool block)
   {
-    ((Component)TouchBlockPanel).gameObject.SetActive(block);
-    ((Behaviour)TouchBlockPanel).enabled = block;
+    TouchBlockPanel.gameObject.SetActive(block);
+    TouchBlockPanel.enabled = block;
   }
 
   /// <summary>
@@ -1132,19 +1132,19 @@ public class EyesightModeScene : BaseScene
   /// </summary>
   public void Reset_WinBall()
   {
-    ((Behaviour)BTCore.BallTrailImageTmp).enabled = false;
-    ((Behaviour)BTCore.ManAWinLoseImage).enabled = false;
-    ((Behaviour)BTCore.ManBWinLoseImage).enabled = false;
+    BTCore.BallTrailImageTmp.enabled = false;
+    BTCore.ManAWinLoseImage.enabled = false;
+    BTCore.ManBWinLoseImage.enabled = false;
     BTCore.ManAImage.sprite = BTCore.NormalSwingSequence[0];
     BTCore.ManBImage.sprite = BTCore.NormalSwingSequence[0];
-    ((Behaviour)BTCore.ManAImage).enabled = true;
-    ((Behaviour)BTCore.ManBImage).enabled = true;
-    LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack);
-    ((Transform)((Graphic)BTCore.ManBImage).rectTransform).localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+    BTCore.ManAImage.enabled = true;
+    BTCore.ManBImage.enabled = true;
+    LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack);
+    BTCore.ManBImage.rectTransform.localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
     BTCore.ManACurPos = "A1";
     BTCore.ManBCurPos = "B1";
     BTCore.ManAHitPos = "A1";
-    ((Graphic)BTCore.MissHitInfoText).color = JalraTorUtil.HexToColor("16161600");
+    BTCore.MissHitInfoText.color = JalraTorUtil.HexToColor("16161600");
   }
 
   /// <summary>
@@ -1154,29 +1154,29 @@ public class EyesightModeScene : BaseScene
   public void Reset_Retry()
   {
     BTCore.SequenceState = Core.SequenceStates.From;
-    ((Behaviour)BTCore.ManAImage).enabled = true;
-    ((Behaviour)BTCore.ManAWinLoseImage).enabled = false;
-    ((Behaviour)BTCore.ManBWinLoseImage).enabled = false;
+    BTCore.ManAImage.enabled = true;
+    BTCore.ManAWinLoseImage.enabled = false;
+    BTCore.ManBWinLoseImage.enabled = false;
     BTCore.ManASwingSequenceTmp = BTCore.NormalSwingSequence;
     BTCore.TableImage.sprite = BTCore.NormalTableSprite;
     BTCore.ManAImage.sprite = BTCore.NormalSwingSequence[0];
     BTCore.ManBImage.sprite = BTCore.NormalSwingSequence[0];
-    LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack);
-    ((Transform)((Graphic)BTCore.ManBImage).rectTransform).localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
-    ((Graphic)BTCore.BallTrailImageTmp).color = Color.black;
+    LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack);
+    BTCore.ManBImage.rectTransform.localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+    BTCore.BallTrailImageTmp.color = Color.black;
     BTCore.ManACurPos = "A1";
     BTCore.ManBCurPos = "B1";
     BTCore.ManAHitPos = "A1";
     ScoreText.text = "1";
-    ((Graphic)BTCore.MissHitInfoText).color = JalraTorUtil.HexToColor("16161600");
-    ((Component)BTCore).gameObject.transform.localScale = Vector3.one;
-    ((Behaviour)BTCore.ManBFirstLookImage).enabled = true;
+    BTCore.MissHitInfoText.color = JalraTorUtil.HexToColor("16161600");
+    BTCore.gameObject.transform.localScale = Vector3.one;
+    BTCore.ManBFirstLookImage.enabled = true;
     ResultPage.CloseAndReset();
     PlayerScore = 1;
     RoundCount = 0;
-    ((Graphic)BgImage).color = JalraTorUtil.HexToColor("FFCB39");
-    ((Graphic)ScoreText).color = JalraTorUtil.HexToColor("161616FF");
-    ((Graphic)ModeText).color = JalraTorUtil.HexToColor("161616FF");
+    BgImage.color = JalraTorUtil.HexToColor("FFCB39");
+    ScoreText.color = JalraTorUtil.HexToColor("161616FF");
+    ModeText.color = JalraTorUtil.HexToColor("161616FF");
     // PlayerScore was just set to 1, so this always loads level 5.
     if (PlayerScore * 2 < 50)
     {
@@ -1195,24 +1195,24 @@ public class EyesightModeScene : BaseScene
   public void Resurrection_Retry()
   {
     BTCore.SequenceState = Core.SequenceStates.From;
-    ((Behaviour)BTCore.ManAImage).enabled = true;
-    ((Behaviour)BTCore.ManAWinLoseImage).enabled = false;
-    ((Behaviour)BTCore.ManBWinLoseImage).enabled = false;
+    BTCore.ManAImage.enabled = true;
+    BTCore.ManAWinLoseImage.enabled = false;
+    BTCore.ManBWinLoseImage.enabled = false;
     BTCore.ManASwingSequenceTmp = BTCore.NormalSwingSequence;
     BTCore.TableImage.sprite = BTCore.NormalTableSprite;
     BTCore.ManAImage.sprite = BTCore.NormalSwingSequence[0];
     BTCore.ManBImage.sprite = BTCore.NormalSwingSequence[0];
-    LeanTween.moveLocal(((Component)BTCore.ManAImage).gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack);
-    ((Transform)((Graphic)BTCore.ManBImage).rectTransform).localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
-    ((Graphic)BTCore.BallTrailImageTmp).color = Color.black;
+    LeanTween.moveLocal(BTCore.ManAImage.gameObject, new Vector3(-387.6f * Singleton<GameMgr>.Instance.UIScaleFactor, -240f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f), 0.05f).setEase(LeanTweenType.easeOutBack);
+    BTCore.ManBImage.rectTransform.localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+    BTCore.BallTrailImageTmp.color = Color.black;
     BTCore.ManACurPos = "A1";
     BTCore.ManBCurPos = "B1";
     BTCore.ManAHitPos = "A1";
-    ((Graphic)BTCore.MissHitInfoText).color = JalraTorUtil.HexToColor("16161600");
-    ((Behaviour)BTCore.ManBFirstLookImage).enabled = true;
-    ((Graphic)BgImage).color = JalraTorUtil.HexToColor("FFCB39");
-    ((Graphic)ScoreText).color = JalraTorUtil.HexToColor("161616FF");
-    ((Graphic)ModeText).color = JalraTorUtil.HexToColor("161616FF");
+    BTCore.MissHitInfoText.color = JalraTorUtil.HexToColor("16161600");
+    BTCore.ManBFirstLookImage.enabled = true;
+    BgImage.color = JalraTorUtil.HexToColor("FFCB39");
+    ScoreText.color = JalraTorUtil.HexToColor("161616FF");
+    ModeText.color = JalraTorUtil.HexToColor("161616FF");
   }
 
   /// <summary>
@@ -1222,24 +1222,24 @@ public class EyesightModeScene : BaseScene
   public void Reset_EnterGame()
   {
     TouchBlockEnable(block: true);
-    ((Graphic)BgImage).color = JalraTorUtil.HexToColor("FFCB39");
-    ((Graphic)BTCore.ManBImage).color = new Color(1f, 1f, 1f, 1f);
-    ((Transform)((Graphic)BTCore.ManBImage).rectTransform).localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
-    ((Graphic)BTCore.ManAImage).color = new Color(1f, 1f, 1f, 0f);
-    ((Graphic)BTCore.ManBFirstLookImage).color = new Color(1f, 1f, 1f, 0f);
-    ((Graphic)BTCore.TableImage).color = new Color(1f, 1f, 1f, 0f);
+    BgImage.color = JalraTorUtil.HexToColor("FFCB39");
+    BTCore.ManBImage.color = new Color(1f, 1f, 1f, 1f);
+    BTCore.ManBImage.rectTransform.localPosition = new Vector3(543.93f * Singleton<GameMgr>.Instance.UIScaleFactor, 489.1f * Singleton<GameMgr>.Instance.UIScaleFactor, 0f);
+    BTCore.ManAImage.color = new Color(1f, 1f, 1f, 0f);
+    BTCore.ManBFirstLookImage.color = new Color(1f, 1f, 1f, 0f);
+    BTCore.TableImage.color = new Color(1f, 1f, 1f, 0f);
     BTCore.ManBNameTextLine1.text = string.Empty;
     BTCore.ManBNameTextLine2.text = string.Empty;
-    ((Graphic)BTCore.ManBNameTextLine1).color = JalraTorUtil.HexToColor("16161600");
-    ((Graphic)BTCore.ManBNameTextLine2).color = JalraTorUtil.HexToColor("16161600");
-    ((Behaviour)BTCore.ManBFirstLookImage).enabled = true;
-    ((Behaviour)BTCore.ManBImage).enabled = false;
-    ((Behaviour)BTCore.ManAImage).enabled = true;
-    ((Behaviour)BTCore.ManBNameTextLine1).enabled = true;
-    ((Behaviour)BTCore.ManBNameTextLine2).enabled = true;
+    BTCore.ManBNameTextLine1.color = JalraTorUtil.HexToColor("16161600");
+    BTCore.ManBNameTextLine2.color = JalraTorUtil.HexToColor("16161600");
+    BTCore.ManBFirstLookImage.enabled = true;
+    BTCore.ManBImage.enabled = false;
+    BTCore.ManAImage.enabled = true;
+    BTCore.ManBNameTextLine1.enabled = true;
+    BTCore.ManBNameTextLine2.enabled = true;
     BTCore.IsAbleToHitBack = false;
     BTCore.IsHitBack = false;
-    ((Graphic)ModeText).color = JalraTorUtil.HexToColor("161616FF");
+    ModeText.color = JalraTorUtil.HexToColor("161616FF");
     // The score starts at 1, so the first level loaded is 3 + 2 = 5.
     PlayerScore = 1;
     RivalModeModel.Init();
@@ -1251,11 +1251,11 @@ public class EyesightModeScene : BaseScene
     {
       RivalModeModel.LoadLevelProb(70);
     }
-    LeanTween.alpha(((Graphic)BTCore.TableImage).rectTransform, 1f, 0.4f);
-    LeanTween.alpha(((Graphic)BTCore.ManBFirstLookImage).rectTransform, 1f, 0.4f);
-    LeanTween.alpha(((Graphic)BTCore.ManAImage).rectTransform, 1f, 0.4f);
-    LeanTween.textAlpha(((Graphic)BTCore.ManBNameTextLine1).rectTransform, 1f, 0.4f);
-    LeanTween.textAlpha(((Graphic)BTCore.ManBNameTextLine2).rectTransform, 1f, 0.4f);
+    LeanTween.alpha(BTCore.TableImage.rectTransform, 1f, 0.4f);
+    LeanTween.alpha(BTCore.ManBFirstLookImage.rectTransform, 1f, 0.4f);
+    LeanTween.alpha(BTCore.ManAImage.rectTransform, 1f, 0.4f);
+    LeanTween.textAlpha(BTCore.ManBNameTextLine1.rectTransform, 1f, 0.4f);
+    LeanTween.textAlpha(BTCore.ManBNameTextLine2.rectTransform, 1f, 0.4f);
     LeanTween.delayedCall(0.8f, (Action)delegate
     {
       LeanTween.delayedCall(1f, (Action)delegate
@@ -1268,10 +1268,10 @@ public class EyesightModeScene : BaseScene
         BTCore.StartRun(true);
         LeanTween.delayedCall(2.35f, (Action)delegate
         {
-          LeanTween.moveLocalY(((Component)BTCore.ManBFirstLookImage).gameObject, ((Component)BTCore.ManBFirstLookImage).transform.localPosition.y + 30f, 0.05f).setLoopPingPong(1).setOnComplete((Action)delegate
+          LeanTween.moveLocalY(BTCore.ManBFirstLookImage.gameObject, BTCore.ManBFirstLookImage.transform.localPosition.y + 30f, 0.05f).setLoopPingPong(1).setOnComplete((Action)delegate
           {
-            ((Behaviour)BTCore.ManBFirstLookImage).enabled = false;
-            ((Behaviour)BTCore.ManBImage).enabled = true;
+            BTCore.ManBFirstLookImage.enabled = false;
+            BTCore.ManBImage.enabled = true;
           });
           TouchBlockEnable(block: false);
           PlayerControl.ShowHitBtn(1f);
