@@ -233,7 +233,6 @@ public class ConcentrateModeScene : BaseScene
             BTCore.ChangeSequence("From-" + BTCore.ManBCurPos + "-" + BTCore.ManAHitPos + " Image");
             if (CurRoundData.SpeedType == SpeedType.ImpulseEaseOut)
             {
-                float initFrameInterval = MiddleFrameInterval * 0.7f;
                 // A fast shot starts at 0.4× the middle interval in round 0 and at 0.22× by round
                 // 15. The player-side interval is shortened to match, so it reaches the player
                 // sooner.
@@ -665,7 +664,6 @@ public class ConcentrateModeScene : BaseScene
         Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.ConcentrateModeScene_Retry);
 
         Singleton<GameMgr>.Instance.ShowAdInterstitial();
-        ScoreClassInterval classInfo = GetScoreClass(ConcentrateTime);
         LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.20f);
 
         // The best score is saved here as well, so a revived run keeps its record even if it ends

@@ -781,7 +781,6 @@ public class EyesightModeScene : BaseScene
     }
     Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.EyesightModeScene_Retry);
     Singleton<GameMgr>.Instance.ShowAdInterstitial();
-    ScoreClassInterval classInfo = GetScoreClass(PlayerScore);
     LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
     TechMgr.Datastore.SaveGameDbToDiskIfOk();
     ResurrectionSetValue();

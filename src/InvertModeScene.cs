@@ -264,8 +264,6 @@ public class InvertModeScene : BaseScene
 			// Mathf.Lerp clamps it there.
 			if (CurRoundData.SpeedType == SpeedType.ImpulseEaseOut)
 			{
-				// This value is computed but never read.
-				var SweetSpotMiddleTime = MiddleFrameInterval * 0.7f;
 				BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.24f, ((float)RoundCount) / 10.0f));
 				PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.74f, PlayerSideFrameInterval * 0.64f, ((float)RoundCount) / 10.0f);
 			}
@@ -876,7 +874,6 @@ public class InvertModeScene : BaseScene
 		}
 		Singleton<GameMgr>.Instance.SetCurSceneState(GameMgr.SceneEnum.InvertModeScene_Retry);
 		Singleton<GameMgr>.Instance.ShowAdInterstitial();
-		var classInfo = GetScoreClass(PlayerScore);
 		LeanTween.textColor(ModeText.rectTransform, JalraTorUtil.HexToColor("161616FF"), 0.2f);
 		TechMgr.Datastore.SaveGameDbToDiskIfOk();
 		// isLose was set to true above, so the guard in ResurrectionSetValue passes and the run

@@ -222,7 +222,6 @@ public class TestModeScene : BaseScene
                 BTCore.ChangeSequence("From-" + BTCore.ManBCurPos + "-" + BTCore.ManAHitPos + " Image");
                 if (CurRoundData.SpeedType == SpeedType.ImpulseEaseOut)
                 {
-                    float originalFrameInterval = MiddleFrameInterval * 0.7f;
                     // Impulse serves get faster by stage order in bands: up to 3, 4 to 5, 6 to 7,
                     // and above 7. In the top band the serve uses 0.24 times the interval (0.023 *
                     // 0.24 ≈ 0.0055) and the player side 0.64 times.
