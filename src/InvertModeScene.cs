@@ -193,11 +193,11 @@ public class InvertModeScene : BaseScene
 		PlayerSideFrameInterval = PlayerSide_FrameIntervalLowerBound + (PlayerSide_FrameIntervalUpperBound - PlayerSide_FrameIntervalLowerBound) * (TechMgr.Datastore.GameDb.UserBiasPercentage);
 
 
-		MiddleFrameInterval = MiddleFrameInterval * Mathf.Lerp(1.0f, 0.4f, ((float)RoundCount) / 15.0f);
+		MiddleFrameInterval = MiddleFrameInterval * Mathf.Lerp(1.0f, 0.4f, RoundCount / 15.0f);
 		// The player side factor goes from 1.6 to 0.66 over rounds 0 to 15. At round 0 the player
 		// side runs about 1.6 times slower than the base value.
-		PlayerSideFrameInterval = PlayerSideFrameInterval * Mathf.Lerp(1.6f, 0.66f, ((float)RoundCount) / 15.0f);
-		EnemySideFrameInterval = EnemySideFrameInterval * Mathf.Lerp(1.6f, 0.72f, ((float)RoundCount) / 15.0f);
+		PlayerSideFrameInterval = PlayerSideFrameInterval * Mathf.Lerp(1.6f, 0.66f, RoundCount / 15.0f);
+		EnemySideFrameInterval = EnemySideFrameInterval * Mathf.Lerp(1.6f, 0.72f, RoundCount / 15.0f);
 
 
 		// B1 Left = B2, B2 Left = B3
@@ -264,8 +264,8 @@ public class InvertModeScene : BaseScene
 			// Mathf.Lerp clamps it there.
 			if (CurRoundData.SpeedType == SpeedType.ImpulseEaseOut)
 			{
-				BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.24f, ((float)RoundCount) / 10.0f));
-				PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.74f, PlayerSideFrameInterval * 0.64f, ((float)RoundCount) / 10.0f);
+				BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.24f, RoundCount / 10.0f));
+				PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.74f, PlayerSideFrameInterval * 0.64f, RoundCount / 10.0f);
 			}
 			else
 			{
