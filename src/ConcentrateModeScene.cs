@@ -171,8 +171,8 @@ public class ConcentrateModeScene : BaseScene
 
         // Range(0, 4) returns 0 to 3, so about one round in four steps back two rounds (not below
         // 0) and briefly eases the pace.
-        int comOrder = UnityEngine.Random.Range(0, 4);
-        if (comOrder == 0)
+        int stepBackRoll = UnityEngine.Random.Range(0, 4);
+        if (stepBackRoll == 0)
         {
             RoundCount -= 2;
             if (RoundCount < 0)
@@ -204,8 +204,8 @@ public class ConcentrateModeScene : BaseScene
         BTCore.ManAHitPos = BTCore.ManStandingInfoList_Galaxy.Find(x => x.From == BTCore.ManBCurPos).ToLeft;
         // Range(0, 11) returns 0 to 10, so only one value in eleven gives a slow shot. Every other
         // shot is fast with an ease-out impulse.
-        int tmpPercent = UnityEngine.Random.Range(0, 11);
-        if (tmpPercent == 1)
+        int slowRoll = UnityEngine.Random.Range(0, 11);
+        if (slowRoll == 1)
         {
             CurRoundData.MovementType = MovementType.Slow;
         }

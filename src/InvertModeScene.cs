@@ -216,9 +216,9 @@ public class InvertModeScene : BaseScene
 		// A1 two times in three and to A3 one time in three.
 		if (BTCore.ManBCurPos == "B2")
 		{
-			var id = UnityEngine.Random.Range(1, 4);
+			var roll = UnityEngine.Random.Range(1, 4);
 
-			if (id >= 2) {
+			if (roll >= 2) {
 				BTCore.ManAHitPos = "A1";
 			}
 			else {

@@ -186,8 +186,8 @@ public class RivalModeScene : BaseScene
             // A serve from B2 goes to A1 two times in three and to A3 otherwise.
             if (BTCore.ManBCurPos == "B2")
             {
-                int rightClick = Random.Range(1, 4);
-                if (rightClick >= 2)
+                int roll = Random.Range(1, 4);
+                if (roll >= 2)
                 {
                     BTCore.ManAHitPos = "A1";
                 }

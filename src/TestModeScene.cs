@@ -182,8 +182,8 @@ public class TestModeScene : BaseScene
             // 1, 2 or 3, so A1 is chosen two times in three and A3 one time in three.
             if (BTCore.ManBCurPos == "B2")
             {
-                int rightClick = Random.Range(1, 4);
-                if (rightClick >= 2)
+                int roll = Random.Range(1, 4);
+                if (roll >= 2)
                 {
                     BTCore.ManAHitPos = "A1";
                 }
