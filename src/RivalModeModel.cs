@@ -718,18 +718,18 @@ public class RivalModeModel : MonoBehaviour
         {
             // The group is chosen uniformly from the remaining entries. A group with more copies
             // in the pool is therefore more likely to come up.
-            var downString = CurLevelGroupSequence[UnityEngine.Random.Range(0, CurLevelGroupSequence.Count)];
+            var groupName = CurLevelGroupSequence[UnityEngine.Random.Range(0, CurLevelGroupSequence.Count)];
 
             // One first variation and one second variation are chosen at random from the lists the
             // group defines. Every group in the data has at least one of each, so the index range
             // is never empty.
-            var firstVariation = GroupDatasDic[downString].FirstVariation[UnityEngine.Random.Range(0, GroupDatasDic[downString].FirstVariation.Count)];
-            var secondVariation = GroupDatasDic[downString].SecondVariation[UnityEngine.Random.Range(0, GroupDatasDic[downString].SecondVariation.Count)];
+            var firstVariation = GroupDatasDic[groupName].FirstVariation[UnityEngine.Random.Range(0, GroupDatasDic[groupName].FirstVariation.Count)];
+            var secondVariation = GroupDatasDic[groupName].SecondVariation[UnityEngine.Random.Range(0, GroupDatasDic[groupName].SecondVariation.Count)];
 
             // List.Remove deletes the first entry equal to this name. All copies of a group name
             // are the same, so this has the same effect as removing the one that was picked.
-            CurLevelGroupSequence.Remove(downString);
-            UsedGroupSequence.Add(downString);
+            CurLevelGroupSequence.Remove(groupName);
+            UsedGroupSequence.Add(groupName);
 
             // Round 0 derives the first ball from the fixed opening state (from the left, fast, no
             // speed effect). Later rounds use the ball that was precomputed on the previous call,
@@ -770,10 +770,10 @@ public class RivalModeModel : MonoBehaviour
         if (round == 1)
             return firstRoundData;
 
-        var downString = CurLevelGroupSequence[UnityEngine.Random.Range(0, CurLevelGroupSequence.Count)];
+        var groupName = CurLevelGroupSequence[UnityEngine.Random.Range(0, CurLevelGroupSequence.Count)];
 
-        var firstVariation = GroupDatasDic[downString].FirstVariation[UnityEngine.Random.Range(0, GroupDatasDic[downString].FirstVariation.Count)];
-        var secondVariation = GroupDatasDic[downString].SecondVariation[UnityEngine.Random.Range(0, GroupDatasDic[downString].SecondVariation.Count)];
+        var firstVariation = GroupDatasDic[groupName].FirstVariation[UnityEngine.Random.Range(0, GroupDatasDic[groupName].FirstVariation.Count)];
+        var secondVariation = GroupDatasDic[groupName].SecondVariation[UnityEngine.Random.Range(0, GroupDatasDic[groupName].SecondVariation.Count)];
 
         return BallData(curRoundData, firstVariation, secondVariation);
     }
@@ -913,13 +913,13 @@ public class RivalModeModel : MonoBehaviour
     {
         if (CurLevelGroupSequence.Count != 0)
         {
-            var downString = CurLevelGroupSequence[UnityEngine.Random.Range(0, CurLevelGroupSequence.Count)];
+            var groupName = CurLevelGroupSequence[UnityEngine.Random.Range(0, CurLevelGroupSequence.Count)];
 
-            var firstVariation = GroupDatasDic[downString].FirstVariation[UnityEngine.Random.Range(0, GroupDatasDic[downString].FirstVariation.Count)];
-            var secondVariation = GroupDatasDic[downString].SecondVariation[UnityEngine.Random.Range(0, GroupDatasDic[downString].SecondVariation.Count)];
+            var firstVariation = GroupDatasDic[groupName].FirstVariation[UnityEngine.Random.Range(0, GroupDatasDic[groupName].FirstVariation.Count)];
+            var secondVariation = GroupDatasDic[groupName].SecondVariation[UnityEngine.Random.Range(0, GroupDatasDic[groupName].SecondVariation.Count)];
 
-            CurLevelGroupSequence.Remove(downString);
-            UsedGroupSequence.Add(downString);
+            CurLevelGroupSequence.Remove(groupName);
+            UsedGroupSequence.Add(groupName);
 
             if (round == 0)
             {
