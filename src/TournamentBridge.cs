@@ -88,14 +88,14 @@ public class TournamentBridge : MonoBehaviour
         LeanTween.cancel(ScrolAnimId);
 
         CurIndex = 0;
-        float tmp = Mathf.Abs(TournamentBridgeImage[0].transform.localPosition.x + TestScrollContent.transform.localPosition.x);
+        float dis = Mathf.Abs(TournamentBridgeImage[0].transform.localPosition.x + TestScrollContent.transform.localPosition.x);
 
         for (int i = 0; i < TournamentBridgeImage.Length; i++)
         {
-            if (tmp > Mathf.Abs(TournamentBridgeImage[i].transform.localPosition.x + TestScrollContent.transform.localPosition.x))
+            if (dis > Mathf.Abs(TournamentBridgeImage[i].transform.localPosition.x + TestScrollContent.transform.localPosition.x))
             {
                 CurIndex = i;
-                tmp = Mathf.Abs(TournamentBridgeImage[i].transform.localPosition.x + TestScrollContent.transform.localPosition.x);
+                dis = Mathf.Abs(TournamentBridgeImage[i].transform.localPosition.x + TestScrollContent.transform.localPosition.x);
             }
             // This runs on every pass, but only the value after the last pass counts. centerIndex
             // ends up equal to the nearest index.
