@@ -1073,27 +1073,27 @@ public class InvertModeScene : BaseScene
 	}
 
 	/// <summary>
-	/// integral 0 or 1 gives level 1 at 0.3; 2 gives level 2 at 0.45; 3 gives level 3 at 0.45;
+	/// retryTotal 0 or 1 gives level 1 at 0.3; 2 gives level 2 at 0.45; 3 gives level 3 at 0.45;
 	/// anything above 3 gives level 4 at 0.7. The result is saved at once.
 	/// </summary>
 	public void SetUserLevel() {
-		var integral = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
-		if (integral <= 1)
+		var retryTotal = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
+		if (retryTotal <= 1)
 		{
 			TechMgr.Datastore.GameDb.UserLevelType = 1;
 			TechMgr.Datastore.GameDb.UserBiasPercentage = 0.3f;
 		}
-        else if (integral > 1 && integral <= 2)
+        else if (retryTotal > 1 && retryTotal <= 2)
         {
 			TechMgr.Datastore.GameDb.UserLevelType = 2;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
 		}
-        else if (integral > 2 && integral <= 3)
+        else if (retryTotal > 2 && retryTotal <= 3)
         {
 			TechMgr.Datastore.GameDb.UserLevelType = 3;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
 		}
-		else if(integral > 3)
+		else if(retryTotal > 3)
 		{
 			TechMgr.Datastore.GameDb.UserLevelType = 4;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.7f;
